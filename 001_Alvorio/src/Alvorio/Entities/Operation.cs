@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace MeltaNor.JalnoZo.vDataScraper.Business.Entities
+{
+    public class Operation
+    {
+        public Operation()
+        {
+            this.Realty = new HashSet<Realty>();
+        }
+
+        public int ID { get; set; }
+        public string Value { get; set; }
+
+        public virtual ICollection<Realty> Realty { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Enums
+{
+    public enum UrlListForEnum
+    {
+        Property = 1, 
+        Advertiser = 2
+    }
+}

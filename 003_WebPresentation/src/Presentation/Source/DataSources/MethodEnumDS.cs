@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Linq;
+using MeltaNor.JalnoZo.vDataScraper.DataScraper.Enums;
+
+namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source.DataSources
+{
+    /// <summary>
+    /// ObjectDataSource metody parseru
+    /// </summary>
+    public class MethodEnumDS : AbstractEnumSource<ParserMethod>
+    {
+        /// <summary>
+        /// Přebytečný překrytý přepisovač pro zpřehlednění kódu.
+        /// Vrací jednotlivé popisky k jednotlivým hodnotám.
+        /// </summary>
+        public override string GetText(ParserMethod value)
+        {
+            switch (value)
+            {
+                case ParserMethod.InnerText:
+                    return "InnerText";
+
+                case ParserMethod.HtmlNode:
+                    return "HtmlNode";
+
+                case ParserMethod.HtmlNodes:
+                    return "HtmlNodes";
+
+                case ParserMethod.InnerHtml:
+                    return "InnerHtml";
+
+                case ParserMethod.Attribute:
+                    return "Attribute";
+            }
+            return base.GetText(value);
+        }
+
+        /// <summary>
+        /// Vrátí textový popisek a číselnou hodnotu výčtu v KeyValue párech.
+        /// </summary>
+        /// <returns></returns>
+        public IEnumerable<KeyValuePair<string, int>> GetTextAndIntValues()
+        {
+            return GetValues().Select(value => new KeyValuePair<string, int>(GetText(value), (int)value));
+        }
+    }
+}
