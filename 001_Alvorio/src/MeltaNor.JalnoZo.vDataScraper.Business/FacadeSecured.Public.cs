@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using MeltaNor.JalnoZo.vDataScraper.Business.Entities;
-using MeltaNor.JalnoZo.vDataScraper.Business.Storage;
 
 namespace MeltaNor.JalnoZo.vDataScraper.Business
 {

@@ -199,7 +199,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 parser.LoadParsedPage(url,
                                      null,
                                      loadFromFile);
-                var moreStuff = (withSubitems) ? GetMoreStuffEnum.SubItems : GetMoreStuffEnum.None;
+                var moreStuff = (withSubitems) ? GetMoreStuffEnum.GetAllBranches : GetMoreStuffEnum.None;
                 retVal = parser.GetDetail(moreStuff);
                 using (FacadeSecured x = new FacadeSecured())
                 {

@@ -2,8 +2,7 @@ using System;
 using System.Linq;
 using System.Data.Entity;
 using MeltaNor.JalnoZo.vDataScraper.Business.Entities;
-using MeltaNor.JalnoZo.vDataScraper.Business.Facade;
-using MeltaNor.JalnoZo.vDataScraper.Business.Generated;
+using MeltaNor.JalnoZo.vDataScraper.Business.Enums;
 
 namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
 {
@@ -13,9 +12,9 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
         {
             using (var facadeSecured = new FacadeSecured())
             {
-                var realties = facadeSecured.Context.RealtySet.Include(x => x.Contact).Include(x => x.Advertiser).Where(x => x.SourceServerId == sourceServerId && x.RealtyProcess < (int)RealtyProcessEnum.DeletionProcessed).ToList();
+                var realties = facadeSecured.Context.RealtySet.Include(x => x.Contact).Include(x => x.Advertiser).Where(x => x.SourceServerId == sourceServerId && x.RealtyProcess < (int)RealtyProcess.Archived).ToList();
                 var realtiesWithAdvertiserContractId = realties.Where(x => !string.IsNullOrEmpty(x.AdvertiserContractId)).ToList();
-                var realtiesFromOutside = facadeSecured.Context.RealtySet.Include(x => x.Contact).Include(x => x.Advertiser).Where(x => x.SourceServerId != sourceServerId && x.RealtyProcess < (int)RealtyProcessEnum.DeletionProcessed && !string.IsNullOrEmpty(x.AdvertiserContractId)).ToList();
+                var realtiesFromOutside = facadeSecured.Context.RealtySet.Include(x => x.Contact).Include(x => x.Advertiser).Where(x => x.SourceServerId != sourceServerId && x.RealtyProcess < (int)RealtyProcess.Archived && !string.IsNullOrEmpty(x.AdvertiserContractId)).ToList();
                 var contractIds = realtiesFromOutside.Select(x => x.AdvertiserContractId).OrderBy(x => x).ToList();
                 foreach (var realty in realtiesWithAdvertiserContractId)
                 {
@@ -38,11 +37,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
 
                             if (sameRK && sameContact && sameRealty)
                             {
-                                var objectAssociationRealties = new ObjectAssociation { ObjectTypeEnum = (int)DBObjectTypeEnum.Realty, PercentMatch = 100 };
+                                var objectAssociationRealties = new ObjectAssociation { ObjectTypeEnum = (int)ObjectAssociationEnum.Realty, PercentMatch = 100 };
                                 facadeSecured.Context.ObjectAssociationSet.Add(objectAssociationRealties);
-                                var objectAssociationContacts = new ObjectAssociation { ObjectTypeEnum = (int)DBObjectTypeEnum.Contact, PercentMatch = 100 };
+                                var objectAssociationContacts = new ObjectAssociation { ObjectTypeEnum = (int)ObjectAssociationEnum.Contact, PercentMatch = 100 };
                                 facadeSecured.Context.ObjectAssociationSet.Add(objectAssociationContacts);
-                                var objectAssociationAdvertisers = new ObjectAssociation { ObjectTypeEnum = (int)DBObjectTypeEnum.Advertiser, PercentMatch = 100 };
+                                var objectAssociationAdvertisers = new ObjectAssociation { ObjectTypeEnum = (int)ObjectAssociationEnum.Advertiser, PercentMatch = 100 };
                                 facadeSecured.Context.ObjectAssociationSet.Add(objectAssociationAdvertisers);
                             }
                             else
@@ -54,7 +53,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
                                     sameRK.ToString(), sameRK ? string.Empty : string.Format(formatId, realty.AdvertiserId, realtyToAssociate.AdvertiserId));
                                 facadeSecured.Context.ErrorsSet.Add(new Errors
                                 {
-                                    Category = (int)ErrorCategoryEnum.DuplicityError,
+                                    Category = (int)ErrorTypeEnum.CleanUp,
                                     CreateDate = DateTime.Now,
                                     SourceServerId = 0,
                                     SourceUrl = realty.SourceUrl + "," + realtyToAssociate.SourceUrl,
@@ -78,11 +77,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
                 {
                     realtiesDb = realtiesDb.Where(x => x.SourceServerId == sourceServerId);
                 }
-                var realties = realtiesDb.Where(x => x.CheckedDate < DbFunctions.TruncateTime(dateTo) && x.RealtyProcess < (int)RealtyProcessEnum.DeletionProcessed).ToList();
+                var realties = realtiesDb.Where(x => x.CheckedDate < DbFunctions.TruncateTime(dateTo) && x.RealtyProcess < (int)RealtyProcess.Archived).ToList();
 
                 foreach (var r in realties)
                 {
-                    r.RealtyProcess = (int)RealtyProcessEnum.DeletionProcessed;
+                    r.RealtyProcess = (int)RealtyProcess.Archived;
                 }
                 facadeSecured.Context.SaveChanges();
             }

@@ -6,7 +6,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
 {
     public static class StringHelper
     {
-        public static void AppendWithSeparator(StringBuilder stringBuilder, string appendedText, string beforeSeparator)
+        public static void AppendWithSeparator(this StringBuilder stringBuilder, string appendedText, string beforeSeparator)
         {
             if (!string.IsNullOrEmpty(appendedText))
             {

@@ -8,7 +8,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Serialization;
-using MeltaNor.JalnoZo.vDataScraper.Business.Data.DataModels;
 
 namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
 {

@@ -161,7 +161,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
                     if (thread.IsAlive) thread.Suspend();
                 Thread.CurrentThread.Suspend();
             }
-            else if (pss.State == ParserStateEnum.Stopping)
+            else if (pss.State == ParserStateEnum.RunningFromPaused)
             {
                 foreach (var thread in threads)
                     if (thread.IsAlive) thread.Resume();

@@ -138,7 +138,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business
 
         private IQueryable<Realty> GetQueryFromSearchObject(RealtySearchObject search)
         {
-            var query = Context.RealtySet
+            IQueryable<Realty> query = Context.RealtySet
                         .Include("Contact")
                         .Include("Advertiser")
                         .Include("PriceUnit")
@@ -155,7 +155,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business
                 query = query.Where(x => x.AdvertiserId == search.AdvertiserId);
             }
 
-            if (search.AgeEnum != Enums.Age.Any)
+            if (search.AgeEnum != Enums.RealtyAge.All)
             {
                 query = query.Where(x => x.ModifyDate > DateTime.Now.AddDays((int)search.AgeEnum).Date);
             }

@@ -127,7 +127,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Extensions
 
                         facade.Context.ErrorsSet.Add(new Errors()
                         {
-                            Category = (int?)ErrorTypeEnum.Warning,
+                            Category = (int?)ErrorTypeEnum.Extensions,
                             CreateDate = DateTime.Now,
                             SourceServerId = 0,
                             SourceUrl = "extension",

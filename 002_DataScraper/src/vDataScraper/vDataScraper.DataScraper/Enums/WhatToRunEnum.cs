@@ -9,5 +9,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Enums
         GetAllAdvertisers = 2,
         GetAllPropertiesOfMissingAdvertisers = 5,
         GetAllUncompleteAdvertisers = 10,
+        TestLookups = 20,
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MeltaNor.JalnoZo.vDataScraper.Business.Data.DataModels;
 
 namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Settings
 {

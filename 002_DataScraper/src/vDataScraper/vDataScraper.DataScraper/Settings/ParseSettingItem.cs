@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using MeltaNor.JalnoZo.vDataScraper.Business.Data.DataModels;
 
 using MeltaNor.JalnoZo.vDataScraper.DataScraper.Enums;
 

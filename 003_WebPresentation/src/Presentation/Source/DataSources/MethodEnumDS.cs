@@ -17,19 +17,19 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source.DataSources
         {
             switch (value)
             {
-                case ParserMethod.InnerText:
+                case ParserMethod.GetInnerTextFromHtmlNode:
                     return "InnerText";
 
-                case ParserMethod.HtmlNode:
+                case ParserMethod.GetHtmlNode:
                     return "HtmlNode";
 
-                case ParserMethod.HtmlNodes:
+                case ParserMethod.GetHtmlNodes:
                     return "HtmlNodes";
 
-                case ParserMethod.InnerHtml:
+                case ParserMethod.GetInnerHtmlFromHtmlNode:
                     return "InnerHtml";
 
-                case ParserMethod.Attribute:
+                case ParserMethod.GetAttributeFromHtmlNode:
                     return "Attribute";
             }
             return base.GetText(value);

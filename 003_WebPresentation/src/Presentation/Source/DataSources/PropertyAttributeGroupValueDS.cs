@@ -13,26 +13,26 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source.DataSources
         {
             switch (value)
             {
-                case PropertyAttributeGroupValue.Arrangement: return "Dispozice";
-                case PropertyAttributeGroupValue.Building: return "Dům";
-                case PropertyAttributeGroupValue.Commercial: return "Komerční využití";
-                case PropertyAttributeGroupValue.Construction: return "Pozemek";
-                case PropertyAttributeGroupValue.Distance: return "Jiné";
-                case PropertyAttributeGroupValue.Location: return "Umístění";
-                case PropertyAttributeGroupValue.Object: return "Stav";
-                case PropertyAttributeGroupValue.ObjectType: return "Konstrukce objektu";
+                case PropertyAttributeGroupValue.Disposition: return "Dispozice";
+                case PropertyAttributeGroupValue.House: return "Dům";
+                case PropertyAttributeGroupValue.Commerce: return "Komerční využití";
+                case PropertyAttributeGroupValue.Land: return "Pozemek";
+                case PropertyAttributeGroupValue.Other: return "Jiné";
+                case PropertyAttributeGroupValue.Placemenent: return "Umístění";
+                case PropertyAttributeGroupValue.Status: return "Stav";
+                case PropertyAttributeGroupValue.Construciton: return "Konstrukce objektu";
                 case PropertyAttributeGroupValue.Ownership: return "Vlastnictví";
-                case PropertyAttributeGroupValue.Parking: return "Vybavení";
-                case PropertyAttributeGroupValue.PowerSupply: return "Elektřina";
-                case PropertyAttributeGroupValue.PowerSupplyGas: return "Plyn";
-                case PropertyAttributeGroupValue.PowerSupplySewer: return "Odpad";
-                case PropertyAttributeGroupValue.PowerSupplyWarm: return "Topení";
-                case PropertyAttributeGroupValue.Restriction: return "Lokalita";
-                case PropertyAttributeGroupValue.SafetyType: return "Ochrana";
-                case PropertyAttributeGroupValue.Terrain: return "Příjezdová cesta";
-                case PropertyAttributeGroupValue.Telecommunication: return "Telekomunikace";
-                case PropertyAttributeGroupValue.ReachableByPublicTransport: return "Doprava v okolí";
-                case PropertyAttributeGroupValue.WaterSupply: return "Voda";
+                case PropertyAttributeGroupValue.Equipment: return "Vybavení";
+                case PropertyAttributeGroupValue.Electricity: return "Elektřina";
+                case PropertyAttributeGroupValue.Gas: return "Plyn";
+                case PropertyAttributeGroupValue.Gully: return "Odpad";
+                case PropertyAttributeGroupValue.Heating: return "Topení";
+                case PropertyAttributeGroupValue.Locality: return "Lokalita";
+                case PropertyAttributeGroupValue.Protection: return "Ochrana";
+                case PropertyAttributeGroupValue.DriveWay: return "Příjezdová cesta";
+                case PropertyAttributeGroupValue.Telekomunication: return "Telekomunikace";
+                case PropertyAttributeGroupValue.Transport: return "Doprava v okolí";
+                case PropertyAttributeGroupValue.Water: return "Voda";
             }
 
             return value.ToString();

@@ -31,7 +31,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Extensions
             Int32 area = 0;
             switch (realty.Type.ID)
             {
-                case (Int32)PropertyEstateType.Pozemky:
+                case (Int32)PropertyTypeValue.Land:
                     area = realty.LandArea ?? 0;
                     break;
 

@@ -205,5 +205,15 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Extensions
 
             return string.Empty;
         }
+
+        /// <summary>
+        /// Converts to formatted number, thousands grouped with spaces.
+        /// </summary>
+        /// <param name="number">The number.</param>
+        /// <returns>Formatted number string</returns>
+        public static string ToFormattedNumber(this int number)
+        {
+            return number.ToString("#,0", new System.Globalization.NumberFormatInfo { NumberGroupSeparator = " " });
+        }
     }
 }

@@ -22,18 +22,18 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source.DataSources
                 case ErrorTypeEnum.Converter:
                     return "Converter";
 
-                case ErrorTypeEnum.ConverterAtt:
+                case ErrorTypeEnum.ConverterAttribute:
                     return "Converter-atribut";
 
-                case ErrorTypeEnum.ConverterAtValue:
+                case ErrorTypeEnum.ConverterAttributeValue:
                     return "Converter-AtValue";
 
                 case ErrorTypeEnum.System:
                     return "System";
-                case ErrorTypeEnum.Application:
+                case ErrorTypeEnum.App:
                     return "Aplikace";
 
-                case ErrorTypeEnum.Extension:
+                case ErrorTypeEnum.Extensions:
                     return "Rozšíření";
             }
             return base.GetText(value);

@@ -146,7 +146,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
 
         public ParserStateEnum GetServerState(String name)
         {
-            ParserStateEnum parserState = ParserStateEnum.Idle;
+            ParserStateEnum parserState = ParserStateEnum.Stopped;
             if (String.IsNullOrEmpty(name) == false)
             {
                 Thread t = GetThread(name);
@@ -350,7 +350,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                     ParserServerState pss = ObjectFromCache<ParserServerState>(name);
                     if (pss != null)
                     {
-                        pss.State = ParserStateEnum.ReadyToRun;
+                        pss.State = ParserStateEnum.RunningFromPaused;
                         WriteObjectToCache(name, pss, DateTime.Now.AddMinutes(5));
                         if (t.ThreadState == ThreadState.WaitSleepJoin)
                         {

@@ -6,7 +6,6 @@ using MeltaNor.JalnoZo.vDataScraper.Business.Entities;
 using MeltaNor.JalnoZo.vDataScraper.DataScraper.DataClasses;
 using MeltaNor.JalnoZo.vDataScraper.DataScraper.Settings;
 using MeltaNor.JalnoZo.vDataScraper.DataScraper.Extensions;
-using MeltaNor.JalnoZo.vDataScraper.Business.Constants;
 using MeltaNor.JalnoZo.vDataScraper.Business.Enums;
 using MeltaNor.JalnoZo.vDataScraper.Business.EntityEnumsValues;
 
@@ -66,7 +65,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
             {
                 Property = new Realty();
                 Property.CreateDate = DateTime.Now;
-                Property.RealtyProcess = (int?)RealtyProcessValue.ToCheck;
+                Property.RealtyProcess = (int?)RealtyProcess.NotPublished;
                 context.RealtySet.Add(Property);
                 lock (ParseSetting.State)
                 {
@@ -347,11 +346,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
                     Property.TypeId = (int)Enum.Parse(typeof(PropertyTypeValue), value);
                     //podle typu reality se vyhledaji dalsi atributy, ktere se nachazeli v podslovnicich (napr dispozice, stavba, ...)
                     Dictionary<string, string> dicForAttributes;
-                    if (Property.TypeId == (int)PropertyTypeValue.Byt)
+                    if (Property.TypeId == (int)PropertyTypeValue.Flat)
                     {
                         dicForAttributes = dic.GetDictionary("Disposition");
                     }
-                    else if (Property.TypeId == (int)PropertyTypeValue.Komercni)
+                    else if (Property.TypeId == (int)PropertyTypeValue.Commercial)
                     {
                         dicForAttributes = dic.GetDictionary("Commerce");
                     }
@@ -371,7 +370,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
                 }
                 else if (GetDicValueFromList(source, dic.GetDictionary("Commerce"), out value, out key))
                 {
-                    Property.TypeId = (int)PropertyTypeValue.Komercni;
+                    Property.TypeId = (int)PropertyTypeValue.Commercial;
                     gainedAttributesId.Add((int)Enum.Parse(typeof(PropertyAttributeValue), value));
                 }
             }
@@ -406,7 +405,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
             }
             catch (Exception e)
             {
-                ParseSetting.Errors.Add(ErrorTypeEnum.PARSER_ERROR, action.Method.ToString(), e.Message, parsedProperty.SourceUrl, ParseSetting.SourceServerId);
+                ParseSetting.Errors.Add(ErrorTypeEnum.Parser, action.Method.ToString(), e.Message, parsedProperty.SourceUrl, ParseSetting.SourceServerId);
             }
         }
 
@@ -661,7 +660,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
                     }
                     else
                     {
-                        ParseSetting.Errors.Add(ErrorTypeEnum.DICTIONARY_ERROR, "AttributeValue", string.Format("Nepodařilo se získat enum hodnotu attributu: {0}({1}) {2}(?)", lookedDicKey, group, value), parsedProperty.SourceUrl, ParseSetting.SourceServerId);
+                        ParseSetting.Errors.Add(ErrorTypeEnum.ConverterAttributeValue, "AttributeValue", string.Format("Nepodařilo se získat enum hodnotu attributu: {0}({1}) {2}(?)", lookedDicKey, group, value), parsedProperty.SourceUrl, ParseSetting.SourceServerId);
                     }
                 }
             }

@@ -123,7 +123,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default
             }
             catch (Exception exception)
             {
-                this.setting.Errors.Add(ErrorTypeEnum.Warning, action.Method.ToString(), exception.Message, this.Url, this.setting.SourceServerId);
+                this.setting.Errors.Add(ErrorTypeEnum.Parser, action.Method.ToString(), exception.Message, this.Url, this.setting.SourceServerId);
             }
         }
 

@@ -287,7 +287,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default
             }
             catch(Exception exception)
             {
-                this.setting.Errors.Add(ErrorTypeEnum.Warning, action.Method.ToString(), exception.Message, this.Url, this.setting.SourceServerId);
+                this.setting.Errors.Add(ErrorTypeEnum.Parser, action.Method.ToString(), exception.Message, this.Url, this.setting.SourceServerId);
             }
         }
 
@@ -336,7 +336,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default
                     {
                         Logger.LogException(NLog.LogLevel.Error, string.Empty, e);
 
-                        this.setting.Errors.Add(ErrorTypeEnum.Warning, "attr", e.Message, this.Url, this.setting.SourceServerId);
+                        this.setting.Errors.Add(ErrorTypeEnum.Parser, "attr", e.Message, this.Url, this.setting.SourceServerId);
                     }
                 }
             }

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using MeltaNor.JalnoZo.vDataScraper.Business;
+using MeltaNor.JalnoZo.vDataScraper.Business.Enums;
+using MeltaNor.JalnoZo.vDataScraper.WebPresentation.Extensions;
+using Xunit;
+
+namespace vDataScraper.Tests
+{
+    public class SearchQueryStringTests
+    {
+        [Fact]
+        public void RealtySearchSurvivesTheQueryStringRoundTrip()
+        {
+            var search = new RealtySearchObject
+            {
+                Types = new List<int> { 2 },
+                Operations = new List<int> { 1 },
+                PriceFrom = 1000000,
+                PriceTo = 5000000,
+                Attributes = new List<List<int>> { new List<int> { 4, 5 }, new List<int> { 39 } },
+                Order = OrderBy.PriceDesc,
+                DistanceCenterCaption = "Praha",
+            };
+
+            var back = search.ToQueryString().ToPropertySearchObject();
+
+            Assert.Equal(new[] { 2 }, back.Types);
+            Assert.Equal(new[] { 1 }, back.Operations);
+            Assert.Equal(1000000, back.PriceFrom);
+            Assert.Equal(5000000, back.PriceTo);
+            Assert.Equal(new[] { 4, 5, 39 }, back.AttributesAll);
+            Assert.Equal(OrderBy.PriceDesc, back.Order);
+            Assert.Equal("praha", back.DistanceCenterCaption);
+        }
+    }
+}
