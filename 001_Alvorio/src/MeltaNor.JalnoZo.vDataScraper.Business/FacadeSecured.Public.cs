@@ -247,7 +247,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business
         {
             var from = DateTime.Now.Date;
             var to = DateTime.Now.AddDays(1).Date;
-            var last = Context.ServerResultSet.Where(x => x.CreateDate >= DbFunctions.TruncateTime(from) && x.CreateDate <= DbFunctions.TruncateTime(to) ).GroupBy(x=> x.SourceServerId).Select(x=> x.OrderByDescending(d=> d.ID).FirstOrDefault()).ToList();
+            var last = Context.ServerResultSet.Where(x => x.CreateDate >= DbFunctions.TruncateTime(from) && x.CreateDate <= DbFunctions.TruncateTime(to) ).ToList().GroupBy(x=> x.SourceServerId).Select(x=> x.OrderByDescending(d=> d.ID).FirstOrDefault()).ToList();
             
             return last;
         }

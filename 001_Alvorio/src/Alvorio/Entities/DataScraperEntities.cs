@@ -6,6 +6,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Entities
 {
     public class DataScraperEntities : DbContext
     {
+        static DataScraperEntities()
+        {
+            System.Data.SQLite.SQLiteFunction.RegisterFunction(typeof(TruncateTimeFunction));
+        }
+
         public DataScraperEntities()
             : base("name=DataScraperEntities")
         {

@@ -64,6 +64,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
                         }
                     }
                 }
+                facadeSecured.Context.SaveChanges();
             }
         }
 

@@ -157,7 +157,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business
 
             if (search.AgeEnum != Enums.RealtyAge.All)
             {
-                query = query.Where(x => x.ModifyDate > DateTime.Now.AddDays((int)search.AgeEnum).Date);
+                var ageFrom = DateTime.Now.AddDays(-(int)search.AgeEnum).Date;
+                query = query.Where(x => x.ModifyDate > ageFrom);
             }
 
             if (search.AreaFrom > 0)
