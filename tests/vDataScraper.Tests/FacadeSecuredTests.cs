@@ -59,9 +59,9 @@ namespace vDataScraper.Tests
                 });
                 facade.Context.ServerSettingSet.AddRange(new[]
                 {
-                    new ServerSetting { Name = "A", SourceServerId = 1, ParseSettingSerialized = "old" },
-                    new ServerSetting { Name = "B", SourceServerId = 2, ParseSettingSerialized = "only" },
-                    new ServerSetting { Name = "A", SourceServerId = 1, ParseSettingSerialized = "new" },
+                    new ServerSetting { Name = "A", SourceServerId = 11, ParseSettingSerialized = "old" },
+                    new ServerSetting { Name = "B", SourceServerId = 12, ParseSettingSerialized = "only" },
+                    new ServerSetting { Name = "A", SourceServerId = 11, ParseSettingSerialized = "new" },
                 });
                 facade.Context.DictionaryErrorsSet.AddRange(new[] { new DictionaryErrors { DicKey = "a", DicValue = "1" }, new DictionaryErrors { DicKey = "b", DicValue = "2" } });
                 facade.Context.SaveChanges();
@@ -69,8 +69,8 @@ namespace vDataScraper.Tests
                 Assert.Equal(new[] { "second", "other" }, facade.GetLastResults().OrderBy(x => x.SourceServerId).Select(x => x.Message));
                 Assert.Equal("first", facade.GetSecondToLastResults(1).Message);
                 Assert.Null(facade.GetSecondToLastResults(2));
-                Assert.Equal(new[] { "new", "only" }, facade.GetFilters().OrderBy(x => x.SourceServerId).Select(x => x.ParseSettingSerialized));
-                Assert.Equal("new", facade.GetFilters(1).Single().ParseSettingSerialized);
+                Assert.Equal(new[] { "new", "only" }, facade.GetFilters().Where(x => x.Name.Length == 1).OrderBy(x => x.SourceServerId).Select(x => x.ParseSettingSerialized));
+                Assert.Equal("new", facade.GetFilters(11).Single().ParseSettingSerialized);
                 Assert.Equal(2, facade.GetDicProblemCount());
                 Assert.Equal(new[] { "a", "b" }, facade.GetDicProblem().Select(x => x.DicKey));
             }

@@ -1200,7 +1200,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
             using (FacadeSecured sec = new
                 FacadeSecured())
             {
-                var ser = new ServerResult();
+                var ser = new ServerResult { SourceServerId = ParseSetting.SourceServerId, CreateDate = DateTime.Now };
                 sec.Context.ServerResultSet.Add(ser);
                 sec.Context.SaveChanges();
                 ParseSetting.State.ParsingResultId = ser.ID;

@@ -184,7 +184,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
                     context.AddressSet.Add(this.Property.Address);
                 }
                 double value = 0;
-                foreach (var gps in this.parsedProperty.AdressMapGPS.Split(','))
+                foreach (var gps in this.parsedProperty.AdressMapGPS.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     if (gps.Contains("x=") && double.TryParse(gps.Replace("x=", String.Empty).Replace('.', ','), out value))
                     {

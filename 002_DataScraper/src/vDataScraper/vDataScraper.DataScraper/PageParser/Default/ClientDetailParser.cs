@@ -75,6 +75,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default
                     foreach (var url in urls)
                     {
                         var parser = new ClientDetailParser(this.setting);
+                        parser.LoadParsedPage(url);
                         subItems.Add(parser.GetDetail(GetMoreStuffEnum.None));
                     }
 

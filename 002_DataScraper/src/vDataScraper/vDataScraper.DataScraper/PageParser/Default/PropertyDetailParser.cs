@@ -60,6 +60,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default
             {
                 this.PropertyDetailDo(this.GetPropertyCaption);
                 this.PropertyDetailDo(this.GetPropertyDescription);
+                this.PropertyDetailDo(this.GetPropertyPrice);
+                this.PropertyDetailDo(this.GetPropertyAddress);
+                this.PropertyDetailDo(this.GetPropertyOperationId);
+                this.PropertyDetailDo(this.GetPropertyTypeId);
                 this.PropertyDetailDo(this.GetPropertyAttributes);
                 this.PropertyDetailDo(this.GetBrokerImgUrl);
                 this.PropertyDetailDo(this.GetBrokerFullName);
