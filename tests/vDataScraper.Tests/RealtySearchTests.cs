@@ -75,7 +75,7 @@ namespace vDataScraper.Tests
             var search = new RealtySearchObject
             {
                 Types = new List<int> { 1 }, Operations = new List<int> { 1 }, PriceFrom = 1000000, PriceTo = 3000000,
-                DistanceCenterCaption = "Praha", Attributes = new List<List<int>> { new List<int> { 4 } },
+                DistanceCenterCaption = "praha", Attributes = new List<List<int>> { new List<int> { 4 } },
             };
 
             Assert.Equal(new[] { data.FlatVinohrady, data.SimilarFlat }, Find(search).OrderBy(x => x));

@@ -9,6 +9,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Entities
         static DataScraperEntities()
         {
             System.Data.SQLite.SQLiteFunction.RegisterFunction(typeof(TruncateTimeFunction));
+            System.Data.SQLite.SQLiteFunction.RegisterFunction(typeof(CharIndexFunction));
         }
 
         public DataScraperEntities()

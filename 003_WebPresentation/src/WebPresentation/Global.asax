@@ -1,0 +1,1 @@
+<%@ Application Language="C#" Inherits="MeltaNor.JalnoZo.vDataScraper.WebPresentation.Global" %>
