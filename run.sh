@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
 # vDataScraper: ./run.sh test     builds every part, creates the site's database when missing and runs the tests
+#                                (further arguments go to xunit.console, e.g. -class vDataScraper.Tests.ScraperTests)
 #              ./run.sh start    builds, creates the database when missing, starts the portal stand-in and the site
 #              ./run.sh portal   starts only the stand-in real-estate portal (stubs/portal)
 #              ./run.sh stop     stops what run.sh started
@@ -30,7 +31,7 @@ create_database() {
 
 # wait_for URL: until it answers (60 s at most)
 wait_for() {
-    for _ in $(seq 600); do curl -s -o /dev/null "$1" && return 0; sleep 0.1; done
+    for _ in $(seq 600); do curl -sf -o /dev/null "$1" && return 0; sleep 0.1; done
     echo "no answer from $1" >&2; return 1
 }
 
@@ -102,7 +103,7 @@ run_tests() {
     start_site testsite "$site" 8081 9001
     packages=$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')
     LANG=cs_CZ.UTF-8 VDS_SITE=http://127.0.0.1:8081 VDS_SITE_ROOT=$site mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
-        tests/vDataScraper.Tests/bin/Debug/vDataScraper.Tests.dll -noshadow -parallel none
+        tests/vDataScraper.Tests/bin/Debug/vDataScraper.Tests.dll -noshadow -parallel none "$@"
 }
 
 case "${1:-}" in
@@ -112,7 +113,7 @@ case "${1:-}" in
         trap 'stop testsite; [ -n "${started_portal:-}" ] && stop portal' EXIT
         [ -f .run/portal.pid ] || started_portal=1
         start_portal
-        run_tests ;;
+        run_tests "${@:2}" ;;
     start)
         build
         create_database "$WEB_ROOT/App_Data/vDataScraper.db"

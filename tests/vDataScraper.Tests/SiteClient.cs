@@ -92,10 +92,17 @@ namespace vDataScraper.Tests
             return Page.DocumentNode.SelectNodes("//*[@name][@id]").First(x => x.Id.EndsWith(idEnding)).GetAttributeValue("name", null);
         }
 
-        /// <summary>The __doPostBack target of the link with the given id ending (LinkButtons have no name).</summary>
-        public string PostBackTarget(string idEnding)
+        /// <summary>Signs in through the login page with the operators' account of Web.config.</summary>
+        public SiteClient SignIn(string password = "vDataScraper-admin")
         {
-            var link = Page.DocumentNode.SelectNodes("//a[@id]").First(x => x.Id.EndsWith(idEnding));
+            Get("/Account/Login.aspx");
+            return PostBack(NameOf("_LoginButton"), new Dictionary<string, string> { { NameOf("_UserName"), "admin" }, { NameOf("_Password"), password } }, true);
+        }
+
+        /// <summary>The __doPostBack target of the link with the given id ending, or at the given XPath (links have no name).</summary>
+        public string PostBackTarget(string idEndingOrXPath)
+        {
+            var link = idEndingOrXPath.StartsWith("/") ? Page.DocumentNode.SelectSingleNode(idEndingOrXPath) : Page.DocumentNode.SelectNodes("//a[@id]").First(x => x.Id.EndsWith(idEndingOrXPath));
             return System.Text.RegularExpressions.Regex.Match(HttpUtility.HtmlDecode(link.GetAttributeValue("href", string.Empty)), @"__doPostBack\('([^']+)'").Groups[1].Value;
         }
 

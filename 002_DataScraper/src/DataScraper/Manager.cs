@@ -122,8 +122,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
         {
             if (count == int.MaxValue || count == 0)
             {
-                if (ParseSetting.CountToParse > 0)
-                    count = ParseSetting.CountToParse;
+                count = (ParseSetting.CountToParse > 0) ? ParseSetting.CountToParse : int.MaxValue;
             }
 
             bool saveAndShutWown = false;
