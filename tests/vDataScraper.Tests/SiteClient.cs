@@ -92,11 +92,17 @@ namespace vDataScraper.Tests
             return Page.DocumentNode.SelectNodes("//*[@name][@id]").First(x => x.Id.EndsWith(idEnding)).GetAttributeValue("name", null);
         }
 
-        /// <summary>Signs in through the login page with the operators' account of Web.config.</summary>
-        public SiteClient SignIn(string password = "vDataScraper-admin")
+        /// <summary>Signs in through the login page with an account of Web.config.</summary>
+        public SiteClient SignIn(string password = "vDataScraper-admin", string user = "admin")
         {
             Get("/Account/Login.aspx");
-            return PostBack(NameOf("_LoginButton"), new Dictionary<string, string> { { NameOf("_UserName"), "admin" }, { NameOf("_Password"), password } }, true);
+            return PostBack(NameOf("_LoginButton"), new Dictionary<string, string> { { NameOf("_UserName"), user }, { NameOf("_Password"), password } }, true);
+        }
+
+        /// <summary>The name of the form field at the given XPath.</summary>
+        public string NameAt(string xpath)
+        {
+            return Page.DocumentNode.SelectSingleNode(xpath).GetAttributeValue("name", null);
         }
 
         /// <summary>The __doPostBack target of the link with the given id ending, or at the given XPath (links have no name).</summary>
