@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using MeltaNor.JalnoZo.vDataScraper.Business;
 using MeltaNor.JalnoZo.vDataScraper.Business.Enums;
+using MeltaNor.JalnoZo.vDataScraper.DataScraper.Settings;
 using MeltaNor.JalnoZo.vDataScraper.WebPresentation.Extensions;
 using Xunit;
 
@@ -31,6 +32,17 @@ namespace vDataScraper.Tests
             Assert.Equal(new[] { 4, 5, 39 }, back.AttributesAll);
             Assert.Equal(OrderBy.PriceDesc, back.Order);
             Assert.Equal("praha", back.DistanceCenterCaption);
+        }
+
+        [Theory]
+        [InlineData("", "p.html")]
+        [InlineData("4", "p4.html")]
+        [InlineData("2-3,9", "p2.html p3.html p9.html")]
+        public void IndexPathsExpandTheirParameterRange(string range, string expected)
+        {
+            var path = new ParseSettingPath { Path = string.IsNullOrEmpty(range) ? "p.html" : "p{0}.html", ParamRange = range };
+
+            Assert.Equal(expected.Split(' '), path.GetPathForParsing());
         }
     }
 }
