@@ -1,6 +1,8 @@
 -- vDataScraper database (SQLite): every table of DataScraperEntities and the lookups the code reads.
 -- ./run.sh creates the database from this file when it is missing.
 PRAGMA encoding = 'UTF-8';
+-- the site reads while the scraper's threads write (and a paused run may hold its write lock): readers must not wait
+PRAGMA journal_mode = WAL;
 CREATE TABLE ActualSession (
   ID INTEGER PRIMARY KEY AUTOINCREMENT,
   SourceServerId int NOT NULL,

@@ -64,6 +64,7 @@ namespace vDataScraper.Tests
             }
 
             using (new SlowPortal(3000))
+            try
             {
                 var browser = new SiteClient().SignIn();
                 Assert.Contains("arrayToDataTable([['x', 'Nemovitostí', 'Čas', 'Upraveno', 'Vloženo', 'Chyb'],", browser.Html);
@@ -71,7 +72,7 @@ namespace vDataScraper.Tests
 
                 Click(browser, "SlowPortal", "Spustit");
                 Assert.Equal("Running", States(browser)["SlowPortal"]);
-                Refresh(browser, 4);
+                Refresh(browser, 8);
                 Assert.Contains("name: SlowPortal, is thread alive: True", browser.Text("//div[@class='outcome']"));
                 Assert.Contains("actualMethod: GetAllProperties, sendSignal: Running", browser.Text("//div[@class='outcome']"));
 
@@ -105,6 +106,12 @@ namespace vDataScraper.Tests
                 }
                 Assert.Equal(before + 3, ResultCount());
                 Assert.Equal("10 z 15 nabídek", browser.Get("/realtylist.aspx").Text("//div[@class='count']"));
+            }
+            finally
+            {
+                // a paused run left behind would keep its threads suspended for the other tests
+                var browser = new SiteClient().SignIn();
+                browser.PostBack(browser.PostBackTarget("_lbStopAll"));
             }
         }
 

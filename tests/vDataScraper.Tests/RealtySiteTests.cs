@@ -54,11 +54,12 @@ namespace vDataScraper.Tests
         [Fact]
         public void ARealtyShowsItsDetailTagsPhotosAndMapData()
         {
-            long id;
+            long id, houseId;
             site.UseSiteDatabase();
             using (var facade = new FacadeSecured())
             {
                 var realty = facade.Context.RealtySet.Single(x => x.SourceServerId == 3 && x.OwnId == "1001");
+                houseId = facade.Context.RealtySet.Single(x => x.SourceServerId == 3 && x.OwnId == "1002").ID;
                 id = realty.ID;
                 realty.AdvertiserContractId = "PRG-1001";
                 realty.EnergyLabelEnum = 2;
@@ -85,7 +86,7 @@ namespace vDataScraper.Tests
             Assert.Contains("var position = ['50.0755','14.4378'];", browser.Html);
             Assert.Contains("InitializeMap();", browser.Html);
 
-            var house = new SiteClient().Get("/RealtyDetail.aspx?id=" + (id + 1));
+            var house = new SiteClient().Get("/RealtyDetail.aspx?id=" + houseId);
             Assert.Null(house.Page.DocumentNode.SelectSingleNode("//td[.='Číslo zakázky']"));
             Assert.Null(house.Page.DocumentNode.SelectSingleNode("//td[.='Energetická náročnost']"));
         }
