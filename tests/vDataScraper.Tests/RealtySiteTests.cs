@@ -114,7 +114,7 @@ namespace vDataScraper.Tests
             {
                 using (var facade = new FacadeSecured())
                 {
-                    return facade.Context.ErrorsSet.Count(x => x.Category == 15 && x.SourceUrl == "Global.asax" && x.Value.Contains("FormatException") || x.Value.Contains("Input string was not in a correct format"));
+                    return facade.Context.ErrorsSet.Count(x => x.Category == 15 && x.SourceUrl == "Global.asax" && (x.Value.Contains("FormatException") || x.Value.Contains("Input string was not in a correct format")));
                 }
             };
             var before = count();
