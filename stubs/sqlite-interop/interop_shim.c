@@ -103,7 +103,18 @@ EXPORT int sqlite3_open16_interop(const char *file, const char *vfs, int flags, 
     return rc == SQLITE_OK ? sqlite3_exec(*db, "PRAGMA encoding = \"UTF-16\";", 0, 0, 0) : rc;
 }
 
-EXPORT int sqlite3_close_interop(sqlite3 *db) { return sqlite3_close_v2(db); }
+/* A statement still open when its connection is closed (a command cut short by Thread.Abort) keeps the connection,
+ * with its transaction and the database's write lock, until that statement is finalized: reset them and roll the
+ * transaction back first, so that closing always releases the database. */
+EXPORT int sqlite3_close_interop(sqlite3 *db)
+{
+    sqlite3_stmt *stmt = NULL;
+    while ((stmt = sqlite3_next_stmt(db, stmt)) != NULL)
+        sqlite3_reset(stmt);
+    if (!sqlite3_get_autocommit(db))
+        sqlite3_exec(db, "ROLLBACK", NULL, NULL, NULL);
+    return sqlite3_close_v2(db);
+}
 EXPORT int sqlite3_changes_interop(sqlite3 *db) { return sqlite3_changes(db); }
 EXPORT int sqlite3_finalize_interop(sqlite3_stmt *stmt) { return sqlite3_finalize(stmt); }
 EXPORT int sqlite3_reset_interop(sqlite3_stmt *stmt) { return sqlite3_reset(stmt); }

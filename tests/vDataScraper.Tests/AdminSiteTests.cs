@@ -63,7 +63,7 @@ namespace vDataScraper.Tests
                 facade.Context.SaveChanges();
             }
 
-            using (new SlowPortal(3000))
+            using (var portal = new SlowPortal(3000))
             try
             {
                 var browser = new SiteClient().SignIn();
@@ -85,13 +85,30 @@ namespace vDataScraper.Tests
 
                 Click(browser, "SlowPortal", "Spustit");
                 Assert.Equal("Running", States(browser)["SlowPortal"]);
-                Refresh(browser, 2);
+                // stop while the run waits for its next page: a second after the portal was asked for it
+                var requests = portal.Requests;
+                for (int i = 0; i < 100 && portal.Requests == requests; i++)
+                {
+                    Thread.Sleep(100);
+                }
+                Thread.Sleep(1000);
+                requests = portal.Requests;
                 Click(browser, "SlowPortal", "Zastavit");
                 Assert.Equal("Stopped", States(browser)["SlowPortal"]);
                 Assert.Equal("threads 0", browser.Text("//div[@class='outcome']"));
                 var stoppedAt = Inserted(9);
                 Thread.Sleep(4000);
                 Assert.Equal(stoppedAt, Inserted(9));
+                Assert.True(stoppedAt < 5, stoppedAt + " of the 5 realties saved");
+                Assert.Equal(requests, portal.Requests);
+                using (var facade = new FacadeSecured())
+                {
+                    var result = facade.Context.ServerResultSet.Where(x => x.SourceServerId == 9).OrderByDescending(x => x.ID).First();
+                    Assert.StartsWith("Aborted ; ", result.Message);
+                    Assert.Equal(stoppedAt, result.InsertedCount);
+                    Assert.Null(result.ActualDetailUrlId);
+                    Assert.Equal(0, facade.Context.ActualSessionSet.Count(x => x.SourceServerId == 9));
+                }
                 using (var facade = new FacadeSecured())
                 {
                     facade.Context.Database.ExecuteSqlCommand("DELETE FROM RealtyAttribute WHERE RealtyId IN (SELECT ID FROM Realty WHERE SourceServerId = 9); " +

@@ -13,6 +13,13 @@ namespace vDataScraper.Tests
     {
         public const string Url = "http://127.0.0.1:8091";
         private readonly HttpListener listener = new HttpListener();
+        private int requests;
+
+        /// <summary>How many pages have been requested so far.</summary>
+        public int Requests
+        {
+            get { return requests; }
+        }
 
         public SlowPortal(int delayMilliseconds)
         {
@@ -31,6 +38,7 @@ namespace vDataScraper.Tests
                     {
                         return;
                     }
+                    Interlocked.Increment(ref requests);
                     ThreadPool.QueueUserWorkItem(_ => Serve(context, delayMilliseconds));
                 }
             }) { IsBackground = true }.Start();

@@ -160,8 +160,18 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 SaveAndShutDown(ref saveAndShutWown);
                 CleenSolution();
             }
-            catch (ThreadAbortException)
+            // an abort can also come wrapped (EF's CommitFailedException when it stops a save)
+            catch (Exception) when ((Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) != 0)
             {
+                // Mono raises the abort again at the end of every catch inside the clean-up: cancel it, and an Interrupt sent with it
+                Thread.ResetAbort();
+                try
+                {
+                    Thread.Sleep(0);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
                 lock (ParseSetting.State)
                 {
                     ParseSetting.State.Message = "Aborted";
@@ -311,6 +321,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                     }
 
                     #endregion
+                }
+                catch (ThreadAbortException)
+                {
+                    throw;
                 }
                 catch (Exception ex)
                 {
@@ -983,8 +997,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
             {
                 foreach (var item in MyThreads)
                 {
-                    if (item.ThreadState == System.Threading.ThreadState.WaitSleepJoin)
-                        item.Interrupt();
                     item.Abort();
                     item.Join();
                 }

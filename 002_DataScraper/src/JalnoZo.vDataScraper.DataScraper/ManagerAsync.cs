@@ -171,6 +171,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                         }
                     }
                 }
+                catch (ThreadAbortException)
+                {
+                    throw;
+                }
                 catch (Exception ex)
                 {
                     LogError("GetAdvertiserDetailStreamAsync", ex, pom != null ? pom.Url : string.Empty);
@@ -209,6 +213,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                             Monitor.Pulse(lRealtyDetailLocker);
                         }
                     }
+                }
+                catch (ThreadAbortException)
+                {
+                    throw;
                 }
                 catch (Exception ex)
                 {
@@ -261,6 +269,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                     ManageThreads();
                     ManageAdvertiserDetail(pom.Stream, pom.Url, pom.MoreStuff);
                 }
+                catch (ThreadAbortException)
+                {
+                    throw;
+                }
                 catch (DbEntityValidationException e)
                 {
                     LogError("ParseAdvertiserDetailAsyncDB", null, pom != null ? pom.Url : string.Empty, GetDBEntityValidatinProblem(e));
@@ -296,6 +308,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
 
                     ManageThreads();
                     ManagePropertyDetail(pom.Stream, pom.Url);
+                }
+                catch (ThreadAbortException)
+                {
+                    throw;
                 }
                 catch (DbEntityValidationException e)
                 {

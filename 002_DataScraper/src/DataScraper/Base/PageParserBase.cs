@@ -383,6 +383,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Base
                 {
                     response.Close();
                 }
+                // a request cut short by Stop's abort keeps its connection, and the next ones to that server wait for it
+                if (request != null)
+                {
+                    request.Abort();
+                }
                 throw e;
             }
         }
