@@ -72,6 +72,7 @@ daemon off;
 events { worker_connections 64; }
 http {
   access_log off;
+  include /etc/nginx/mime.types;
   client_max_body_size 10m;
   client_body_buffer_size 10m;
   client_body_temp_path $run/tmp/body; fastcgi_temp_path $run/tmp/fastcgi; proxy_temp_path $run/tmp/proxy;
@@ -80,6 +81,9 @@ http {
     listen 127.0.0.1:$port;
     root $root;
     location = / { return 302 /realtylist.aspx; }
+    # static files are served here, as IIS does (a missing one is a plain 404 that never reaches Application_Error);
+    # pages, WebResource.axd/ScriptResource.axd and extensionless routes go to the application
+    location ~* \.(css|js|map|gif|jpe?g|png|svg|ico|woff2?|ttf|eot)\$ { }
     location / {
       fastcgi_pass 127.0.0.1:$fastcgi;
       include /etc/nginx/fastcgi_params;

@@ -118,6 +118,19 @@ namespace vDataScraper.Tests
                 }
             };
             var before = count();
+            Func<int> applicationErrors = () =>
+            {
+                using (var facade = new FacadeSecured())
+                {
+                    return facade.Context.ErrorsSet.Count(x => x.Category == 15);
+                }
+            };
+            var logged = applicationErrors();
+
+            // a page view with the browser's request for a missing favicon logs nothing
+            new SiteClient().Get("/realtylist.aspx");
+            Assert.Equal(404, new SiteClient().Get("/favicon.ico").Status);
+            Assert.Equal(logged, applicationErrors());
 
             new SiteClient().Get("/RealtyDetail.aspx?id=abc");
 
