@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Linq.Expressions;
 using MeltaNor.JalnoZo.vDataScraper.Business;
+using MeltaNor.JalnoZo.vDataScraper.Business.Entities;
 using Xunit;
 
 namespace vDataScraper.Tests
@@ -110,31 +112,26 @@ namespace vDataScraper.Tests
         public void APageErrorIsWrittenToTheErrorsTable()
         {
             site.UseSiteDatabase();
-            Func<int> count = () =>
+            // Application_Error rows (category 15) that match the filter
+            Func<Expression<Func<Errors, bool>>, int> count = filter =>
             {
                 using (var facade = new FacadeSecured())
                 {
-                    return facade.Context.ErrorsSet.Count(x => x.Category == 15 && x.SourceUrl == "Global.asax" && (x.Value.Contains("FormatException") || x.Value.Contains("Input string was not in a correct format")));
+                    return facade.Context.ErrorsSet.Where(x => x.Category == 15).Count(filter);
                 }
             };
-            var before = count();
-            Func<int> applicationErrors = () =>
-            {
-                using (var facade = new FacadeSecured())
-                {
-                    return facade.Context.ErrorsSet.Count(x => x.Category == 15);
-                }
-            };
-            var logged = applicationErrors();
+            Expression<Func<Errors, bool>> formatError = x => x.SourceUrl == "Global.asax" && (x.Value.Contains("FormatException") || x.Value.Contains("Input string was not in a correct format"));
+            var before = count(formatError);
+            var logged = count(x => true);
 
             // a page view with the browser's request for a missing favicon logs nothing
             new SiteClient().Get("/realtylist.aspx");
             Assert.Equal(404, new SiteClient().Get("/favicon.ico").Status);
-            Assert.Equal(logged, applicationErrors());
+            Assert.Equal(logged, count(x => true));
 
             new SiteClient().Get("/RealtyDetail.aspx?id=abc");
 
-            Assert.Equal(before + 1, count());
+            Assert.Equal(before + 1, count(formatError));
         }
     }
 }
