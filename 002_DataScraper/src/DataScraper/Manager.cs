@@ -419,6 +419,9 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                     if (th.IsAlive)
                         th.Suspend();
                 Thread.CurrentThread.Suspend();
+                // only a stop wakes a paused run (resuming sets RunningFromPaused first): take its abort here
+                if (ParseSetting.State.State == ParserStateEnum.Paused)
+                    Thread.Sleep(Timeout.Infinite);
                 return;
             }
             if (ParseSetting.State.State == ParserStateEnum.RunningFromPaused)
@@ -1186,8 +1189,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
         {
             if (!saveAndShutWown)
             {
-                SaveParsingResult();
                 Shutdown();
+                SaveParsingResult();
                 saveAndShutWown = true;
             }
         }

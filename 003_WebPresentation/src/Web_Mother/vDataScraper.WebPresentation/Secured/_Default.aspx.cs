@@ -386,16 +386,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
         {
             Thread t = GetThread(name);
 
-            if (t != null && t.IsAlive == true && t.ThreadState != ThreadState.Running)
+            // the abort wakes a waiting thread itself: an Interrupt sent before it can cost the abort on Mono
+            if (t != null && t.IsAlive == true && t.ThreadState != ThreadState.Running && t.ThreadState != ThreadState.WaitSleepJoin)
             {
-                if (t.ThreadState == ThreadState.WaitSleepJoin)
-                {
-                    t.Interrupt();
-                }
-                else
-                {
-                    t.Resume();
-                }
+                t.Resume();
             }
             this.StopExecutingOfServer(name);
         }
