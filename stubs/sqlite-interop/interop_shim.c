@@ -1,8 +1,11 @@
 /* Stand-in for the native SQLite.Interop.dll that System.Data.SQLite 1.0.111 calls (the package ships it for
  * Windows and linux-x64 only). Built over Debian's libsqlite3 on every machine by ../../run.sh:
  *   gcc -shared -fPIC -O2 -o SQLite.Interop.dll interop_shim.c -lsqlite3
- * The *_interop entry points are written here over the public sqlite3 API; every plain sqlite3_* entry point the
- * managed side imports resolves through this library's dependency on libsqlite3. Text lengths are byte counts. */
+ * The *_interop entry points are written here over the public sqlite3 API; every other plain sqlite3_* entry point
+ * the managed side imports resolves through this library's dependency on libsqlite3 (the callback setters after
+ * sqlite3_close_interop check their connection first). Text lengths are byte counts. */
+#define _GNU_SOURCE
+#include <dlfcn.h>
 #include <sqlite3.h>
 #include <stdint.h>
 #include <string.h>
@@ -115,6 +118,37 @@ EXPORT int sqlite3_close_interop(sqlite3 *db)
         sqlite3_exec(db, "ROLLBACK", NULL, NULL, NULL);
     return sqlite3_close_v2(db);
 }
+
+/* Mono can raise a Thread.Abort right after the close above returns, before System.Data.SQLite drops the released
+ * (zeroed) handle; the connection's second Close then unhooks its callbacks on a NULL connection, which Debian's
+ * libsqlite3 (built without SQLITE_ENABLE_API_ARMOR) dereferences. These entry points refuse a NULL connection, as
+ * an armored build does, and hand every other call on to libsqlite3. */
+#define ARMORED(type, name, params, args, refused) \
+    EXPORT type name params \
+    { \
+        static type (*next) params; \
+        if (!db) return refused; \
+        if (!next) *(void **)&next = dlsym(RTLD_NEXT, #name); \
+        return next args; \
+    }
+ARMORED(void *, sqlite3_rollback_hook, (sqlite3 *db, void (*f)(void *), void *arg), (db, f, arg), 0)
+ARMORED(void *, sqlite3_commit_hook, (sqlite3 *db, int (*f)(void *), void *arg), (db, f, arg), 0)
+ARMORED(void *, sqlite3_update_hook, (sqlite3 *db, void (*f)(void *, int, const char *, const char *, sqlite3_int64),
+                                      void *arg), (db, f, arg), 0)
+ARMORED(int, sqlite3_trace_v2, (sqlite3 *db, unsigned mask, int (*f)(unsigned, void *, void *, void *), void *arg),
+        (db, mask, f, arg), SQLITE_MISUSE)
+ARMORED(int, sqlite3_set_authorizer, (sqlite3 *db, int (*f)(void *, int, const char *, const char *, const char *,
+                                      const char *), void *arg), (db, f, arg), SQLITE_MISUSE)
+ARMORED(int, sqlite3_busy_handler, (sqlite3 *db, int (*f)(void *, int), void *arg), (db, f, arg), SQLITE_MISUSE)
+
+EXPORT void sqlite3_progress_handler(sqlite3 *db, int n, int (*f)(void *), void *arg)
+{
+    static void (*next)(sqlite3 *, int, int (*)(void *), void *);
+    if (!db) return;
+    if (!next) *(void **)&next = dlsym(RTLD_NEXT, "sqlite3_progress_handler");
+    next(db, n, f, arg);
+}
+
 EXPORT int sqlite3_changes_interop(sqlite3 *db) { return sqlite3_changes(db); }
 EXPORT int sqlite3_finalize_interop(sqlite3_stmt *stmt) { return sqlite3_finalize(stmt); }
 EXPORT int sqlite3_reset_interop(sqlite3_stmt *stmt) { return sqlite3_reset(stmt); }

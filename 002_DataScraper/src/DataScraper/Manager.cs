@@ -406,6 +406,13 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
         /// </summary>
         protected void CheckSendSignals(int sleepForSecs = 0)
         {
+            // Mono now and then loses an abort in the catches of the parsers and converters (seen when EF had wrapped
+            // it into a CommitFailedException), though the thread stays AbortRequested: raise it again here
+            if ((Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) != 0)
+            {
+                Thread.ResetAbort();
+                Thread.CurrentThread.Abort();
+            }
             if (sleepForSecs > 0)
             {
                 foreach (var th in MyThreads)
