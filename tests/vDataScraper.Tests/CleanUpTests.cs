@@ -1,4 +1,5 @@
 using System;
+using System.Data.Entity;
 using System.Linq;
 using MeltaNor.JalnoZo.vDataScraper.Business;
 using MeltaNor.JalnoZo.vDataScraper.Business.Entities;
@@ -62,16 +63,26 @@ namespace vDataScraper.Tests
             }
         }
 
+        private static Realty WithAdvertiser(Realty realty, Advertiser advertiser)
+        {
+            realty.Advertiser = advertiser;
+            return realty;
+        }
+
         [Fact]
         public void SameContractIdOnAnotherServerIsAssociatedOrReported()
         {
             using (var facade = new FacadeSecured())
             {
+                // the K4 pair's broker has no e-mail and its agency no e-mail or telephone
+                Func<Contact> broker = () => new Contact { FirstName = "Petr", Telephone = "777333444", ModifyDate = DateTime.Now };
                 facade.Context.RealtySet.AddRange(new[]
                 {
                     Realty(1, 0, "K1"), Realty(2, 0, "K1"),
                     Realty(1, 0, "K2", "Byt 2+kk"), Realty(2, 0, "K2", "Byt 3+1"),
                     Realty(1, 0, "K3"),
+                    WithAdvertiser(Realty(1, 0, "K4", contact: broker()), new Advertiser { Name = "RK Dům", SourceServerId = 1 }),
+                    WithAdvertiser(Realty(2, 0, "K4", contact: broker()), new Advertiser { Name = "rk dům", SourceServerId = 2, Telephone = "777333444" }),
                 });
                 facade.Context.SaveChanges();
             }
@@ -80,7 +91,15 @@ namespace vDataScraper.Tests
 
             using (var facade = new FacadeSecured())
             {
-                Assert.Equal(new int?[] { 1, 2, 3 }, facade.Context.ObjectAssociationSet.Select(x => x.ObjectTypeEnum).OrderBy(x => x).ToList());
+                Assert.Equal(new int?[] { 1, 1, 2, 2, 3, 3 }, facade.Context.ObjectAssociationSet.Select(x => x.ObjectTypeEnum).OrderBy(x => x).ToList());
+                foreach (var pair in facade.Context.RealtySet.Include(x => x.Contact).Include(x => x.Advertiser).Where(x => x.AdvertiserContractId == "K1" || x.AdvertiserContractId == "K4").ToList().GroupBy(x => x.AdvertiserContractId))
+                {
+                    Assert.NotNull(pair.First().ObjectAssociationId);
+                    Assert.Equal(pair.First().ObjectAssociationId, pair.Last().ObjectAssociationId);
+                    Assert.NotNull(pair.First().Contact.ObjectAssociationId);
+                    Assert.Equal(pair.First().Contact.ObjectAssociationId, pair.Last().Contact.ObjectAssociationId);
+                }
+                Assert.Equal(2, facade.Context.AdvertiserSet.Count(x => x.ObjectAssociationId != null));
                 var error = facade.Context.ErrorsSet.Single();
                 Assert.Equal((int)ErrorTypeEnum.CleanUp, error.Category);
                 Assert.StartsWith("Stejný contractId; (K2), ale něco nesedí-nemovitost:False", error.Value);

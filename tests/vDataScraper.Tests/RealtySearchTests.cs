@@ -102,6 +102,7 @@ namespace vDataScraper.Tests
             Assert.Equal(new[] { data.FlatVinohrady, data.SimilarFlat }, Find(new RealtySearchObject { Order = OrderBy.PriceAsc }, 2, 2));
             Assert.Equal(new[] { data.FlatVinohrady, data.Land, data.SimilarFlat, data.HouseBrno, data.FlatKarlin }, Find(new RealtySearchObject { Order = OrderBy.DateTimeDesc }));
             Assert.Equal(new long?[] { null, data.Advertiser1, data.Advertiser1 }, FindAdvertisers(new RealtySearchObject { Order = OrderBy.AdvertiserAsc }).Take(3));
+            Assert.Equal(new[] { data.Land, data.SimilarFlat }, Find(new RealtySearchObject { Order = OrderBy.DateTimeDescBonity }, 2, 3));
         }
 
         private static IEnumerable<long?> FindAdvertisers(RealtySearchObject search)

@@ -32,6 +32,15 @@ namespace vDataScraper.Tests
             Assert.Equal(new[] { 4, 5, 39 }, back.AttributesAll);
             Assert.Equal(OrderBy.PriceDesc, back.Order);
             Assert.Equal("praha", back.DistanceCenterCaption);
+
+            // a query string without tags, types and operations leaves those lists unset: adding to them still counts
+            var partial = "c=10".ToPropertySearchObject();
+            partial.AddTags(new List<int> { 4 });
+            partial.AddType(2);
+            partial.AddOperation(1);
+            Assert.Equal(new[] { 4 }, partial.AttributesAll);
+            Assert.Equal(new[] { 2 }, partial.Types);
+            Assert.Equal(new[] { 1 }, partial.Operations);
         }
 
         [Theory]

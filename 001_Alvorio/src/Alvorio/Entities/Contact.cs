@@ -38,7 +38,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Entities
 
             Contact p = (Contact)obj;
 
-            if (FullName.ToLowerInvariant() == p.FullName.ToLowerInvariant()  && (Email.Contains(p.Email) || p.Email.Contains(Email) ) && (Telephone.Contains(p.Telephone) || p.Telephone.Contains(Telephone)))
+            if (FullName.ToLowerInvariant() == p.FullName.ToLowerInvariant()  && ((Email ?? string.Empty).Contains(p.Email ?? string.Empty) || (p.Email ?? string.Empty).Contains(Email ?? string.Empty) ) && ((Telephone ?? string.Empty).Contains(p.Telephone ?? string.Empty) || (p.Telephone ?? string.Empty).Contains(Telephone ?? string.Empty)))
                 return true;
             return false;
         }

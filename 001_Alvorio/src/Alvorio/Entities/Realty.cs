@@ -178,6 +178,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Entities
             LandArea = realty.LandArea;
             CheckedDate = realty.CheckedDate;
             AddressText = realty.AddressText;
+            PictureUrls = realty.PictureUrls;
+            AdvertiserContractId = realty.AdvertiserContractId;
         }
 
         public string FirstPhoto

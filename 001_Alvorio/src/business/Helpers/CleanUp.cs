@@ -43,6 +43,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
                                 facadeSecured.Context.ObjectAssociationSet.Add(objectAssociationContacts);
                                 var objectAssociationAdvertisers = new ObjectAssociation { ObjectTypeEnum = (int)ObjectAssociationEnum.Advertiser, PercentMatch = 100 };
                                 facadeSecured.Context.ObjectAssociationSet.Add(objectAssociationAdvertisers);
+                                facadeSecured.Context.SaveChanges();
+                                realty.ObjectAssociationId = realtyToAssociate.ObjectAssociationId = objectAssociationRealties.ID;
+                                realty.Contact.ObjectAssociationId = realtyToAssociate.Contact.ObjectAssociationId = objectAssociationContacts.ID;
+                                if (realty.Advertiser != null)
+                                    realty.Advertiser.ObjectAssociationId = realtyToAssociate.Advertiser.ObjectAssociationId = objectAssociationAdvertisers.ID;
                             }
                             else
                             {

@@ -100,7 +100,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
             string newText = sentenceList[0];
             for (int i = 1; i < sentenceList.Count; i++)
             {
-                if ((newText + sentenceList[i]).Length > maxLength)
+                if ((newText + ". " + sentenceList[i] + ".").Length > maxLength)
                 {
                     break;
                 }
@@ -115,7 +115,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
             {
                 return string.Empty;
             }
-            if (!www.StartsWith("http://"))
+            if (!www.StartsWith("http://") && !www.StartsWith("https://"))
             {
                 return "http://" + www;
             }

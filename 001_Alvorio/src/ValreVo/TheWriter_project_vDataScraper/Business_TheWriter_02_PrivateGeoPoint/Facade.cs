@@ -59,6 +59,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business
                         query = query.OrderBy(c => c.AdvertiserId);
                         break;
                     case Enums.OrderBy.DateTimeDescBonity:
+                    default:
+                        query = query.OrderBy(c => c.ID);
                         break;
 
                 }

@@ -420,7 +420,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business
 
         public void AddOperation(int operationId)
         {
-            if (this.Operations == null)
+            if (this.operations == null)
             {
                 this.Operations = new List<int>();
             }
@@ -437,7 +437,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business
                 tagGroup = tagGroup.Distinct().ToList();
                 if (tagGroup.Count > 0)
                 {
-                    if (this.Attributes == null)
+                    if (this.attributes == null)
                     {
                         Attributes = new List<List<int>>();
                     }
@@ -448,7 +448,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business
 
         public void AddType(int typeId)
         {
-            if (this.Types == null)
+            if (this.types == null)
             {
                 this.Types = new List<int>();
             }
