@@ -108,6 +108,18 @@ namespace vDataScraper.Tests
                 Assert.Equal(new[] { "Vodičkova", "12 / 3", "11000", "Praha", "Nové Město" },
                     new[] { praha.Address.UirStreetName, praha.Address.UirStreetHouseNumber, praha.Address.UirZipCode, praha.Address.UirMunicipalityName, praha.Address.UirPartName });
                 Assert.Equal(new int?[] { 1, 10, 2, 20 }, facade.Context.ServerResultSet.OrderBy(x => x.ID).Select(x => x.WhichMethod).ToList());
+                facade.Context.AdvertiserSet.Add(new Advertiser { Name = "unknown", OwnId = "505", SourceServerId = 2, SourceUrl = Portal + "/rk/rk-505.html" });
+                facade.Context.SaveChanges();
+            }
+
+            // with no encoding set for the server, the page's own declaration (windows-1250) is read
+            var setting = SettingsConstants.DeSerialize<ParseSetting>(mix.ParseSettingSerialized);
+            setting.Encoding = string.Empty;
+            mix.ParseSettingSerialized = SettingsConstants.Serialize(setting);
+            new ManagerAsync(mix).DoAction(WhatToRunEnum.GetAllUncompleteAdvertisers);
+            using (var facade = new FacadeSecured())
+            {
+                Assert.Equal("RK Česká Lípa", facade.Context.AdvertiserSet.Single(x => x.OwnId == "505").Name);
             }
         }
 
@@ -148,6 +160,48 @@ namespace vDataScraper.Tests
             Assert.Equal("Vodičkova 12/3, 110 00 Praha - Nové Město", agency.Address);
             var branch = Assert.Single(agency.SubItems);
             Assert.Equal(new[] { "502", "RK Praha Centrum - pobočka Plzeň", "plzen@rk-praha.example" }, new[] { branch.OwnID, branch.Name, branch.Email });
+
+            // a windows-1250 page whose branch links are relative to its folder or to the site's root
+            var lipa = manager.GetClientDetailForTest(Portal + "/rk/rk-505.html", true);
+            Assert.Equal(new[] { "RK Česká Lípa", "Náměstí T. G. Masaryka 1, 470 01 Česká Lípa", Portal + "/img/logo.svg" }, new[] { lipa.Name, lipa.Address, lipa.LogoUrl });
+            Assert.Equal(new[] { "502", "503", "504" }, lipa.SubItems.Select(x => x.OwnID));
+        }
+
+        private class ResumingManager : Manager
+        {
+            public readonly System.Collections.Generic.List<string> Found = new System.Collections.Generic.List<string>();
+
+            public ResumingManager(ServerSetting setting) : base(setting)
+            {
+            }
+
+            public void Resume(params string[] indexSession)
+            {
+                SetIndexParserCollections(int.MaxValue, UrlListForEnum.Property, GetMoreStuffEnum.None, indexSession.Select(x => new ActualSession { Url = Portal + "/nabidky/" + x }).ToList());
+            }
+
+            protected override void IndexUrlResult(System.Collections.Generic.List<string> list, UrlListForEnum listFor, GetMoreStuffEnum moreStuff)
+            {
+                Found.AddRange(list.Select(x => x.Substring(x.Length - 9, 4)));
+            }
+        }
+
+        [Fact]
+        public void AResumeWithSeveralIndexPathsGoesOnWhereTheSessionEndsAndThenRunsTheLaterPathsFromTheirStart()
+        {
+            var server = Server("sReality");
+            var setting = SettingsConstants.DeSerialize<ParseSetting>(server.ParseSettingSerialized);
+            var first = setting.Property.IndexPaths[0];
+            first.Path = Portal + "/nabidky/strana-{0}.html";
+            first.ParamRange = "1-2";
+            setting.Property.IndexPaths.Add(new ParseSettingPath { Path = Portal + "/nabidky/strana-1.html?typ=byt", XPath = first.XPath, NextXPath = first.NextXPath });
+            server.ParseSettingSerialized = SettingsConstants.Serialize(setting);
+
+            // both paths of the first collection were started, the second collection not yet
+            var manager = new ResumingManager(server);
+            manager.Resume("strana-1.html", "strana-2.html");
+
+            Assert.Equal(new[] { "1004", "1005", "1001", "1002", "1003", "1004", "1005" }, manager.Found);
         }
 
         [Fact]

@@ -47,6 +47,8 @@ namespace vDataScraper.Tests
         [InlineData("", "p.html")]
         [InlineData("4", "p4.html")]
         [InlineData("2-3,9", "p2.html p3.html p9.html")]
+        [InlineData("2, 5 9", "p2.html p5.html p9.html")]
+        [InlineData("a, b", "pa.html pb.html")]
         public void IndexPathsExpandTheirParameterRange(string range, string expected)
         {
             var path = new ParseSettingPath { Path = string.IsNullOrEmpty(range) ? "p.html" : "p{0}.html", ParamRange = range };

@@ -542,7 +542,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
 
             GetAllUncompleteAdvertisersSource();
             var parser = GetParserClient();
-            foreach (var url in advertiserUrlList)
+            // the null at the end marks the end of the queue for ManagerAsync
+            foreach (var url in advertiserUrlList.Where(x => x != null))
             {
                 try
                 {
@@ -618,12 +619,12 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                      psPIndex < collection.Count;
                      psPIndex++)
             {
-                psPathIndex = psPIndex;
                 var urlsPath = collection[psPIndex].GetPathForParsing();
                 for (int pol = 0; pol < urlsPath.Count; pol++)
                 {
                     if (urls.Contains(urlsPath[pol]))
                     {
+                        psPathIndex = psPIndex;
                         pathsItemIndex = pol;
                     }
                     else
@@ -699,8 +700,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 GetUrlListFromIndex(psIndex[psPIndex],
                                     listFor,
                                     counter,
-                                    pathsItemIndex,
-                                    startWithUrl);
+                                    psPIndex == psPathIndex ? pathsItemIndex : 0,
+                                    psPIndex == psPathIndex ? startWithUrl : "");
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Base
                     url = "http://" + url;
                 }
                 Uri uri = new Uri(url);
-                return string.Format("{0}://{1}", uri.Scheme, uri.Host);
+                return string.Format("{0}://{1}", uri.Scheme, uri.Authority);
             }
         }
 
@@ -113,7 +113,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Base
 
             if (url.StartsWith("./"))
             {
-                return GetAnchor(url.Substring(1));
+                return GetAnchor(url.Substring(2));
             }
             if (url.StartsWith("//"))
             {
@@ -134,7 +134,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Base
             {
                 return PageUrl + url;
             }
-            return string.Format("{0}/{1}", PageUrl, url);
+            return new Uri(new Uri(PageUrl), url).ToString();
         }
 
         public string GetAttributeFromHtmlNode(string xPath, string attr, HtmlNode node = null)
@@ -152,7 +152,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Base
                 }
                 if (pom != null)
                 {
-                    return pom.Attributes[attr].Value;
+                    return pom.GetAttributeValue(attr, string.Empty);
                 }
             }
             return string.Empty;
@@ -267,14 +267,18 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Base
                 }
                 else
                 {
-                    var encoding = pageDocument.DetectEncodingHtml(Url);
+                    var content = new MemoryStream();
+                    stream.CopyTo(content);
+                    content.Position = 0;
+                    var encoding = pageDocument.DetectEncoding(content, true);
+                    content.Position = 0;
                     if (encoding == null)
                     {
-                        pageDocument.Load(stream, Encoding.UTF8);
+                        pageDocument.Load(content, Encoding.UTF8);
                     }
                     else
                     {
-                        pageDocument.Load(stream, encoding);
+                        pageDocument.Load(content, encoding);
                     }
                 }
                 stream.Dispose();
@@ -330,14 +334,18 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Base
                     }
                     else
                     {
-                        var encoding = pageDocument.DetectEncodingHtml(Url);
+                        var content = new MemoryStream();
+                        stream.CopyTo(content);
+                        content.Position = 0;
+                        var encoding = pageDocument.DetectEncoding(content, true);
+                        content.Position = 0;
                         if (encoding == null)
                         {
-                            pageDocument.Load(stream, Encoding.UTF8);
+                            pageDocument.Load(content, Encoding.UTF8);
                         }
                         else
                         {
-                            pageDocument.Load(stream, encoding);
+                            pageDocument.Load(content, encoding);
                         }
                     }
                 }
@@ -478,7 +486,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Base
                         {
                             if (!string.IsNullOrEmpty(item.AttributeName))
                             {
-                                foreach (var node in nodes)
+                                foreach (var node in nodes.Where(x => x.Attributes[item.AttributeName] != null))
                                 {
                                     value += node.Attributes[item.AttributeName].Value.Trim() + separator;
                                 }

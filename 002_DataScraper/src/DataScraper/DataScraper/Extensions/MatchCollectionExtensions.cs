@@ -17,7 +17,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Extensions
             if (matchCollection.Count > 0)
                 foreach (Match match in matchCollection)
                 {
-                    result.Append(separator);
+                    if (result.Length > 0)
+                        result.Append(separator);
                     result.Append(match.Value);
                 }
 

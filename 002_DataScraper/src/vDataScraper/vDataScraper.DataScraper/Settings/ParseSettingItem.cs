@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 
 using MeltaNor.JalnoZo.vDataScraper.DataScraper.Enums;
@@ -54,7 +55,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Settings
         {
             List<string> strs = new List<string>();
 
-            Regex regex = new Regex(@"(\d+\s*-\s*\d+)|(\d+)|(\s+)|(/s/s+)");
+            Regex regex = new Regex(@"(\d+\s*-\s*\d+)|(\d+)");
             MatchCollection matches = regex.Matches(param);
             foreach (object match in matches)
             {
@@ -79,7 +80,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Settings
             if (strs.Count < 2) //Split by comma
             {
                 strs.Clear();
-                strs.AddRange(param.Split(','));
+                strs.AddRange(param.Split(',').Select(x => x.Trim()));
             }
 
             return strs;

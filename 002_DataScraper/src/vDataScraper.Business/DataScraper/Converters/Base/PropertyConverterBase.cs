@@ -386,7 +386,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
             if (!Property.TypeId.HasValue || Property.TypeId == 0)
             {
                 var res = string.Empty;
-                source.ForEach(x => { res += x + "-"; });
+                (source ?? new List<string>()).ForEach(x => { res += x + "-"; });
                 throw new ArgumentException(string.Format("Nepovedlo se convertovat TypeID z hodnoty: {0}.", res));
             }
         }

@@ -3,6 +3,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default.Base
     #region Using Directives
 
     using System.Collections.Generic;
+    using System.Linq;
     using System.Text;
     using Settings;
 
@@ -68,7 +69,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default.Base
                 var listOfNode = this.GetHtmlNodes(this.settingPath.XPath, null);
                 if (listOfNode != null && listOfNode.Count > 0)
                 {
-                    foreach (var anchor in listOfNode)
+                    foreach (var anchor in listOfNode.Where(x => x.Attributes[@"href"] != null))
                     {
                         result.Add(this.GetAnchor(anchor.Attributes[@"href"].Value));
                     }
