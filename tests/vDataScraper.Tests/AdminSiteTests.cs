@@ -122,6 +122,15 @@ namespace vDataScraper.Tests
                     Refresh(browser, 1);
                 }
                 Assert.Equal(before + 3, ResultCount());
+
+                // a server whose run has ended on its own is started again
+                Click(browser, "RealtyMix", "Spustit");
+                Assert.Equal("Running", States(browser)["RealtyMix"]);
+                for (int i = 0; i < 30 && States(browser)["RealtyMix"] != "Stopped"; i++)
+                {
+                    Refresh(browser, 1);
+                }
+                Assert.Equal(before + 4, ResultCount());
                 Assert.Equal("10 z 15 nabídek", browser.Get("/realtylist.aspx").Text("//div[@class='count']"));
             }
             finally

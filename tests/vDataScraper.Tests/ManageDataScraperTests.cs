@@ -23,6 +23,7 @@ namespace vDataScraper.Tests
                 domain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
                 domain.SetData(".appVPath", "/");
                 domain.DoCallBack(RunChecks);
+                Assert.True((bool)domain.GetData("finished"));
                 Assert.Equal("Stopped,Stopped", domain.GetData("states"));
                 Assert.Matches(@"^list: \d+ / detailIndex: \d+ TimeSpan: ", (string)domain.GetData("check-True"));
                 Assert.StartsWith("list: 300 / detailIndex: 300 TimeSpan: ", (string)domain.GetData("check-False"));
@@ -39,7 +40,16 @@ namespace vDataScraper.Tests
             var names = new[] { "check-False", "check-True" };
             var runs = names.Select(name => new Thread(() => new ManageDataScraper(name.EndsWith("True")).Process(context)) { Name = name }).ToList();
             runs.ForEach(x => x.Start());
-            runs.ForEach(x => x.Join());
+            // the threaded check is paused once it has written its state, then resumed
+            ParserServerState state = null;
+            for (int i = 0; i < 100 && (state = (ParserServerState)context.Cache["check-True"]) == null; i++)
+            {
+                Thread.Sleep(100);
+            }
+            state.State = ParserStateEnum.Paused;
+            Thread.Sleep(1000);
+            state.State = ParserStateEnum.RunningFromPaused;
+            AppDomain.CurrentDomain.SetData("finished", runs.All(x => x.Join(60000)));
             var states = names.Select(name => (ParserServerState)context.Cache[name]).ToList();
             AppDomain.CurrentDomain.SetData("states", string.Join(",", states.Select(x => x.State)));
             names.ToList().ForEach(name => AppDomain.CurrentDomain.SetData(name, ((ParserServerState)context.Cache[name]).Message));

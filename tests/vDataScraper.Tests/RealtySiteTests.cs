@@ -65,6 +65,8 @@ namespace vDataScraper.Tests
                 id = realty.ID;
                 realty.AdvertiserContractId = "PRG-1001";
                 realty.EnergyLabelEnum = 2;
+                // an attribute of no group is left out of the tags
+                realty.RealtyAttribute.Add(new RealtyAttribute { Attribute = new MeltaNor.JalnoZo.vDataScraper.Business.Entities.Attribute { Value = "bez skupiny" } });
                 facade.Context.SaveChanges();
             }
 
@@ -91,6 +93,13 @@ namespace vDataScraper.Tests
             var house = new SiteClient().Get("/RealtyDetail.aspx?id=" + houseId);
             Assert.Null(house.Page.DocumentNode.SelectSingleNode("//td[.='Číslo zakázky']"));
             Assert.Null(house.Page.DocumentNode.SelectSingleNode("//td[.='Energetická náročnost']"));
+
+            foreach (var missing in new[] { "", "?id=0", "?id=abc" })
+            {
+                var notFound = new SiteClient().Get("/RealtyDetail.aspx" + missing);
+                Assert.Equal(404, notFound.Status);
+                Assert.Equal("Nemovitost nebyla nalezena.", notFound.Page.DocumentNode.InnerText);
+            }
         }
 
         [Fact]
@@ -120,8 +129,8 @@ namespace vDataScraper.Tests
                     return facade.Context.ErrorsSet.Where(x => x.Category == 15).Count(filter);
                 }
             };
-            Expression<Func<Errors, bool>> formatError = x => x.SourceUrl == "Global.asax" && (x.Value.Contains("FormatException") || x.Value.Contains("Input string was not in a correct format"));
-            var before = count(formatError);
+            Expression<Func<Errors, bool>> viewStateError = x => x.SourceUrl == "Global.asax" && x.Value.Contains("Base-64");
+            var before = count(viewStateError);
             var logged = count(x => true);
 
             // a page view with the browser's request for a missing favicon logs nothing
@@ -129,9 +138,12 @@ namespace vDataScraper.Tests
             Assert.Equal(404, new SiteClient().Get("/favicon.ico").Status);
             Assert.Equal(logged, count(x => true));
 
-            new SiteClient().Get("/RealtyDetail.aspx?id=abc");
+            // a postback whose form data was cut short
+            var browser = new SiteClient().Get("/realtylist.aspx");
+            var viewState = browser.Page.DocumentNode.SelectSingleNode("//input[@name='__VIEWSTATE']").GetAttributeValue("value", null);
+            browser.PostBack(browser.PostBackTarget("_LinkButton1"), new Dictionary<string, string> { { "__VIEWSTATE", viewState.Substring(0, viewState.Length / 2) + "!" } });
 
-            Assert.Equal(before + 1, count(formatError));
+            Assert.Equal(before + 1, count(viewStateError));
         }
     }
 }

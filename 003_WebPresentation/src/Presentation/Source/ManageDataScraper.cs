@@ -159,7 +159,9 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
             {
                 foreach (var thread in threads)
                     if (thread.IsAlive) thread.Suspend();
-                Thread.CurrentThread.Suspend();
+                // nothing else resumes this thread: it waits for the state to change, then resumes the others
+                while (pss.State == ParserStateEnum.Paused) Thread.Sleep(waitTime / 10);
+                CheckSendSignals();
             }
             else if (pss.State == ParserStateEnum.RunningFromPaused)
             {
@@ -257,8 +259,9 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
 
         private void DoParseIndexPage(string data)
         {
-            for (int i = 0; i < 30; i++)
-                indexResult.Add(data + "-" + i);
+            lock (indexResult)
+                for (int i = 0; i < 30; i++)
+                    indexResult.Add(data + "-" + i);
 
             Thread.Sleep(waitTime);
             pss.Message = "list: " + indexResult.Count + " / detailIndex: " + indexToIndexResult;
@@ -278,11 +281,18 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
                 {
                     while (indexResult.Count == 0) Thread.Sleep(waitTime);
 
-                    while (indexToIndexResult < indexResult.Count)
+                    // the index thread may still add to the list after this one has caught up with it
+                    while (threads[1].IsAlive || indexToIndexResult < indexResult.Count)
                     {
+                        if (indexToIndexResult >= indexResult.Count)
+                        {
+                            Thread.Sleep(waitTime / 10);
+                            continue;
+                        }
                         lock (_detailLocker)
                         {
-                            detailQ.Enqueue(indexResult[indexToIndexResult]);
+                            lock (indexResult)
+                                detailQ.Enqueue(indexResult[indexToIndexResult]);
                             Monitor.Pulse(_detailLocker);
                         }
 

@@ -13,7 +13,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation {
                 if (currentProperty == null) {
                     string propertyIDstr = Request.QueryString["id"];
                     if (!string.IsNullOrEmpty(propertyIDstr)) {
-                        int propertyID = int.Parse(propertyIDstr);
+                        int propertyID;
+                        int.TryParse(propertyIDstr, out propertyID);
                         if (propertyID > 0) {
                             using (Facade df = new Facade()) {
                                 currentProperty = df.Context.RealtySet
@@ -70,6 +71,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation {
         }
 
         protected void Page_Load(object sender, EventArgs e) {
+            if (CurrentProperty == null) {
+                Response.StatusCode = 404;
+                Response.Write("Nemovitost nebyla nalezena.");
+                Response.End();
+            }
         }
     }
 }

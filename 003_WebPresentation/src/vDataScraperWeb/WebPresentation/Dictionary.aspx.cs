@@ -220,7 +220,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                     attList.Clear();
                     AddItemsToDdl(ref attList);
                     attList.AddRange(
-                        Att.GroupBy(x => x.GroupId).Where(x => x.Key == groupId).First().Select(
+                        Att.GroupBy(x => x.GroupId).Where(x => x.Key == groupId).SelectMany(x => x).Select(
                             x => new KeyValuePair<string, int>(x.Value, x.ID)).ToList());
                     drop = (DropDownList)(dataItem.FindControl("ddlValue"));
                     drop.DataSource = attList;
@@ -392,15 +392,17 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
 
         private void ManageDic(string dicName, string key, string value, bool deleting = false)
         {
-            object val = Dic.GetType().GetField(dicName,
-                                                BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Dic);
+            FieldInfo field = Dic.GetType().GetField(dicName,
+                                                BindingFlags.NonPublic | BindingFlags.Instance);
+            object val = field.GetValue(Dic);
             Dictionary<string, string> dic;
-            if (val != null && val.GetType().Name.Contains("Dic"))
+            if (field.FieldType.Name.Contains("Dic"))
             {
                 dic = val as Dictionary<string, string>;
                 if (dic == null)
                 {
                     dic = new Dictionary<string, string>();
+                    field.SetValue(Dic, dic);
                 }
 
                 if (dic != null && !string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(value))
@@ -436,6 +438,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                 if (list == null)
                 {
                     list = new List<string>();
+                    field.SetValue(Dic, list);
                     Dic.IgnoredListKey = list;
                 }
 

@@ -228,10 +228,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
             string typeName = string.Empty;
 
             object listObj = obj.GetType().GetProperty(info.Name).GetValue(obj);
+            Type listType = listObj != null ? listObj.GetType() : info.PropertyType;
 
-            if (listObj.GetType().IsGenericType)
+            if (listType.IsGenericType)
             {
-                switch (listObj.GetType().GenericTypeArguments[0].Name)
+                switch (listType.GenericTypeArguments[0].Name)
                 {
                     case "ParseSettingItem":
                         var itemProp = (listObj as List<ParseSettingItem>);
@@ -256,7 +257,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                         break;
                 }
             }
-            else if (listObj.GetType().IsPrimitive || listObj.GetType().Name == "String")
+            else if (listType.IsPrimitive || listType.Name == "String")
             {
                 var simpleValue = obj.GetType().GetProperty(info.Name).GetValue(obj) != null
                     ? obj.GetType().GetProperty(info.Name).GetValue(obj).ToString()
@@ -343,7 +344,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
 
             //REFRESH LOCAL VAR
             var filter = Filters.Where(x => x.Name == ddlServers.SelectedValue).FirstOrDefault();
-            filter.ParseSettingSerialized = SettingsConstants.Serialize<ParseSetting>(setting);
+            if (filter != null)
+                filter.ParseSettingSerialized = SettingsConstants.Serialize<ParseSetting>(setting);
             
             //save
             FiltersDatabind();
@@ -400,10 +402,14 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                      switch (propInfo.PropertyType.Name)
                      {
                          case "Int32":
-                             propInfo.SetValue(obj, int.Parse(value));
+                             int intValue;
+                             if (int.TryParse(value, out intValue))
+                                 propInfo.SetValue(obj, intValue);
                              break;
                          case "Boolean":
-                             propInfo.SetValue(obj, bool.Parse(value));
+                             bool boolValue;
+                             if (bool.TryParse(value, out boolValue))
+                                 propInfo.SetValue(obj, boolValue);
                              break;
                          default:
                              propInfo.SetValue(obj, value);

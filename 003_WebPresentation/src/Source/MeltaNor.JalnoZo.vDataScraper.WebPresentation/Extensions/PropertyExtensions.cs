@@ -53,7 +53,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Extensions
             var tagValues = new List<TagValues>();
 
             // Atributy
-            var propertyAttributeGroupValues = realty.RealtyAttribute.Select(x => (PropertyAttributeGroupValue)x.Attribute.GroupId.Value).Distinct().ToList();
+            var propertyAttributeGroupValues = realty.RealtyAttribute.Where(x => x.Attribute.GroupId.HasValue).Select(x => (PropertyAttributeGroupValue)x.Attribute.GroupId.Value).Distinct().ToList();
             if (propertyAttributeGroupValues != null)
             {
                 foreach (PropertyAttributeGroupValue group in propertyAttributeGroupValues)

@@ -331,6 +331,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
             {
                 HttpContext context = System.Web.HttpContext.Current;
                 ServerSetting filter = Filters.Where(x => x.Name == name).FirstOrDefault();
+                // a run that has ended on its own leaves its thread in the list
+                ThreadList.Where(x => x.Name == name).ToList().ForEach(x => ManageValueToThreadList(x, true));
                 if (ThreadList.Where(x => x.Name == name).ToList().Count == 0)
                 {
                     Int32 count = 0;
