@@ -92,7 +92,7 @@ namespace vDataScraper.Tests
             using (var facade = new FacadeSecured())
             {
                 Assert.Equal(new int?[] { 1, 1, 2, 2, 3, 3 }, facade.Context.ObjectAssociationSet.Select(x => x.ObjectTypeEnum).OrderBy(x => x).ToList());
-                foreach (var pair in facade.Context.RealtySet.Include(x => x.Contact).Include(x => x.Advertiser).Where(x => x.AdvertiserContractId == "K1" || x.AdvertiserContractId == "K4").ToList().GroupBy(x => x.AdvertiserContractId))
+                foreach (var pair in facade.Context.RealtySet.Include(x => x.Contact).Where(x => x.AdvertiserContractId == "K1" || x.AdvertiserContractId == "K4").ToList().GroupBy(x => x.AdvertiserContractId))
                 {
                     Assert.NotNull(pair.First().ObjectAssociationId);
                     Assert.Equal(pair.First().ObjectAssociationId, pair.Last().ObjectAssociationId);
