@@ -252,11 +252,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business
             return last;
         }
 
-        public ServerResult GetSecondToLastResults(int sourceServeerId)
+        public ServerResult GetSecondToLastResults(int sourceServerId)
         {
             var from = DateTime.Now.Date;
             var to = DateTime.Now.AddDays(1).Date;
-            var second = Context.ServerResultSet.Where(x => x.SourceServerId == sourceServeerId && x.CreateDate >= DbFunctions.TruncateTime(from) && x.CreateDate <= DbFunctions.TruncateTime(to)).OrderByDescending(d => d.ID).Take(2).ToList();
+            var second = Context.ServerResultSet.Where(x => x.SourceServerId == sourceServerId && x.CreateDate >= DbFunctions.TruncateTime(from) && x.CreateDate <= DbFunctions.TruncateTime(to)).OrderByDescending(d => d.ID).Take(2).ToList();
 
             if (second.Count > 1)
                 return second[1];

@@ -359,7 +359,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business
             if (property != null)
             {
                 searchObject.AdvertiserId = property.AdvertiserId;
-                List<List<int>> propertyTagGroups = new List<List<int>>();
                 List<int> propertyTags = property.RealtyAttribute.Where(t => t.Attribute.Important.GetValueOrDefault()).Select(t => t.AttributeId).ToList();
                 if(propertyTags.Count > 0)
                 {

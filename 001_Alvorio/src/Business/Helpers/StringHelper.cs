@@ -58,8 +58,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.Business.Helpers
             {
                 return text;
             }
-            string newText = text.Clone() as string;
-            newText = text.Substring(0, compensation);
+            string newText = text.Substring(0, compensation);
             newText = newText.TrimEnd();
             newText += suffix;
             return newText;
