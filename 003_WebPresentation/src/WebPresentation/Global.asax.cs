@@ -16,7 +16,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation {
         void Application_End(object sender, EventArgs e) {
             //  Code that runs on application shutdown
             using (FacadeSecured df = new FacadeSecured()) {
-                df.Context.ErrorsSet.Add(new Business.Entities.Errors { Category = 10 /*end*/, CreateDate = DateTime.Now, SourceServerId = 0, SourceUrl = "Global.asax", Value = "Bylo vyvoláno Application_End." });
+                df.Context.ErrorsSet.Add(new Business.Entities.Errors { Category = (int)Business.Enums.ErrorTypeEnum.System, CreateDate = DateTime.Now, SourceServerId = 0, SourceUrl = "Global.asax", Value = "Bylo vyvoláno Application_End." });
                 df.Context.SaveChanges();
             }
         }
@@ -41,7 +41,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation {
                 );
 
                 df.Context.ErrorsSet.Add(new Business.Entities.Errors {
-                    Category = 15,
+                    Category = (int)Business.Enums.ErrorTypeEnum.App,
                     CreateDate = DateTime.Now,
                     SourceServerId = 0,
                     SourceUrl = url,

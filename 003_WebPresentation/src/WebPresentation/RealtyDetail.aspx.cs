@@ -3,6 +3,7 @@ using System.Linq;
 using System.Web.UI;
 using MeltaNor.JalnoZo.vDataScraper.Business;
 using MeltaNor.JalnoZo.vDataScraper.Business.Entities;
+using MeltaNor.JalnoZo.vDataScraper.Business.Enums;
 using MeltaNor.JalnoZo.vDataScraper.WebPresentation.Extensions;
 
 namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation {
@@ -64,7 +65,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation {
             rptPhotoGallery.DataBind();
             
             trClientKey.Visible = !string.IsNullOrEmpty(CurrentProperty.AdvertiserContractId);
-            trEnergyLabel.Visible = CurrentProperty.EnergyLabelEnum.GetValueOrDefault() != 0;
+            trEnergyLabel.Visible = CurrentProperty.EnergyLabelEnum.GetValueOrDefault() != (int)EnergyLabel.Unspecified;
 
             repTags.DataSource = CurrentProperty.GetTagValues();
             repTags.DataBind();

@@ -9,6 +9,7 @@ using System.Web.UI.WebControls;
 using MeltaNor.JalnoZo.vDataScraper.WebPresentation.Extensions;
 using MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source.DataSources;
 using MeltaNor.JalnoZo.vDataScraper.Business.Enums;
+using MeltaNor.JalnoZo.vDataScraper.Business.EntityEnumsValues;
 
 namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation {
     public partial class RealtyList : Page {
@@ -78,7 +79,15 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation {
                     ddlOperation.DataSource = df.Context.OperationSet.ToList();
                     ddlOperation.DataBind();
 
-                    var ds = new PropertyAttributeGroupValueDS().GetTextAndIntValuesTranslated().Where(x => x.Value == 1 || x.Value == 2 || x.Value == 3 || x.Value == 4 || x.Value == 5 || x.Value == 7 || x.Value == 8 || x.Value == 9 || x.Value == 10);
+                    var ds = new PropertyAttributeGroupValueDS().GetTextAndIntValuesTranslated().Where(x => x.Value == (int)PropertyAttributeGroupValue.Disposition
+                        || x.Value == (int)PropertyAttributeGroupValue.House
+                        || x.Value == (int)PropertyAttributeGroupValue.Commerce
+                        || x.Value == (int)PropertyAttributeGroupValue.Land
+                        || x.Value == (int)PropertyAttributeGroupValue.Other
+                        || x.Value == (int)PropertyAttributeGroupValue.Status
+                        || x.Value == (int)PropertyAttributeGroupValue.Construciton
+                        || x.Value == (int)PropertyAttributeGroupValue.Ownership
+                        || x.Value == (int)PropertyAttributeGroupValue.Equipment);
                     rptTabHeader.DataSource = rptTabContent.DataSource = ds;
                     rptTabHeader.DataBind();
                     rptTabContent.DataBind();
@@ -87,12 +96,12 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation {
         }
 
         protected void BtnSearch_Click(object sender, EventArgs e) {
-            IButtonControl ic = sender as IButtonControl;
+            IButtonControl button = sender as IButtonControl;
 
             // Rebuild search object and redirect to realtylist.aspx page
             RealtySearchObject _search = SearchObject;
 
-            if (string.IsNullOrEmpty(ic.CommandName)) {
+            if (string.IsNullOrEmpty(button.CommandName)) {
                 _search.PageIndex = 0;
                 if (ddlType.Items.Count > 0 && !string.IsNullOrEmpty(ddlType.SelectedValue)) {
                     _search.Types = new List<int> { int.Parse(ddlType.SelectedValue) };
@@ -118,10 +127,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation {
                     )
                     .Where(c => c.Count > 0)
                     .ToList<List<int>>();
-            } else if (ic.CommandName.Equals("order")) {
-                _search.Order = (OrderBy) Enum.Parse(typeof( OrderBy ), ic.CommandArgument);
+            } else if (button.CommandName.Equals("order")) {
+                _search.Order = (OrderBy) Enum.Parse(typeof( OrderBy ), button.CommandArgument);
             } else {
-                throw new NotImplementedException(ic.CommandName);
+                throw new NotImplementedException(button.CommandName);
             }
 
             string url = "~/realtylist.aspx?" + _search.ToQueryString();

@@ -46,8 +46,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Extensions
 
                 if (numbersMatch.Success)
                 {
-                    telephone = (string)numbersMatch.Value.Trim().Clone();
-                    string tel = (string)Regex.Replace(numbersMatch.Value, @"\s", string.Empty).Clone();
+                    telephone = numbersMatch.Value.Trim();
+                    string tel = Regex.Replace(numbersMatch.Value, @"\s", string.Empty);
 
                     var format = is420Removed ? "${one}\u00A0${two}\u00A0${three}" : "${zero}\u00A0${one}\u00A0${two}\u00A0${three}";
                     formatedTelephone = numbersRegex.Replace(tel, format).Trim();

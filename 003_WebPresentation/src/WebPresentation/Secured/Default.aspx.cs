@@ -76,7 +76,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                 {
                     return "<td class=\"itemValue\">" + result.AllDetailUrlCount +
                         "</td><td class=\"itemValue\">" +
-                        ((result.InsertedCount + result.UpdatedCount) as Int32?)
+                        (result.InsertedCount + result.UpdatedCount)
                         + "</td><td class=\"itemValue\">"
                         + result.InsertedCount
                         + "</td><td class=\"itemValue\">"
@@ -115,7 +115,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
         {
             StringBuilder sb = new StringBuilder();
             String name = String.Empty;
-            Thread t = null;
             ParserServerState pss = null;
             if (ThreadList != null && ThreadList.Count > 0)
             {
@@ -124,8 +123,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                 foreach (Thread thread in ThreadList)
                 {
                     name = thread.Name;
-                    t = thread;
-                    int count = ThreadList.Count;
                     pss = ObjectFromCache<ParserServerState>(name);
                     sb.AppendFormat("name: {1}, is thread alive: {3}, thread state: {4}, {2} {0}", "<br />", name
                         , pss == null ? "0" : "actualMethod: "
@@ -134,7 +131,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                             + pss.State.ToString()
                             + pss.ToHtmlString()
                             + " "
-                            + pss.Message, t.IsAlive.ToString(), (t.ThreadState).ToString());
+                            + pss.Message, thread.IsAlive.ToString(), thread.ThreadState.ToString());
                 }
             }
             else

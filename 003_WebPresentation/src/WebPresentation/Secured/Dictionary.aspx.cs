@@ -293,7 +293,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                             if (string.IsNullOrEmpty(
                                 SettingsConstants.GetDicValue(txtKey.Text, Dic.RealtyAttributeGroups)))
                             {
-                                Dic.RealtyAttributeGroups[txtKey.Text] = (string)groupVal.ToString();
+                                Dic.RealtyAttributeGroups[txtKey.Text] = groupVal.ToString();
                             }
                             if (!string.IsNullOrEmpty(hfValue.Value) && hfValue.Value != "-1")
                             {

@@ -58,14 +58,14 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
             {
                 DateTime minDate = DateTime.Now.AddDays(-60);
 
-                var parsSetting = GetParseSetting();
-                if (parsSetting.SourceServerId <= 0)
+                var parseSetting = GetParseSetting();
+                if (parseSetting.SourceServerId <= 0)
                     return "''";
 
                 result = new StringBuilder();
 
                 var data = f.Context.ServerResultSet
-                    .Where(x => x.CreateDate > DbFunctions.TruncateTime(minDate) && x.SourceServerId == parsSetting.SourceServerId);
+                    .Where(x => x.CreateDate > DbFunctions.TruncateTime(minDate) && x.SourceServerId == parseSetting.SourceServerId);
 
                 result.AppendFormat("[['x', 'Urls', 'Upraveno', 'Vloženo', 'Chyb', 'Čas', 'Nemovitostí', 'Makléřů', 'RK'],");
 
@@ -178,11 +178,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
             return result.OrderBy(x => x.Name).OrderBy(x => x.ValueCollection[0].Count).ToList();
         }
 
-        private FilterForDisplayCategory GetUICategory<T>(T obj, string name = "")
+        private FilterForDisplayCategory GetUICategory<T>(T obj, string typeName = "")
         {
             int category = 0;
             int type = 0;
-            switch (obj.GetType().Name.ToString())
+            switch (obj.GetType().Name)
             {
                 case "ParseSettingAdvertiser":
                     type = 1;
@@ -198,8 +198,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                     break;
             }
 
-            if (!string.IsNullOrEmpty(name))
-                switch (name)
+            if (!string.IsNullOrEmpty(typeName))
+                switch (typeName)
                 {
                     case "ParseSettingPath":
                         category = 2;
@@ -494,7 +494,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Secured
                 foreach (RepeaterItem subItem in rpMain.Items)
                 {
                     var hfRepMainPropName = subItem.FindControl("hfRepMainPropName") as HiddenField;
-                    var hfRepMainCat = subItem.FindControl("hfRepMainCat") as HiddenField;
                     var rpItem = subItem.FindControl("rpItem") as Repeater;
 
 

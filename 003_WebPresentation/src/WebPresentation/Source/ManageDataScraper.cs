@@ -20,7 +20,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
         /// <summary>
         /// Threds zapnuty/vypnuty.
         /// </summary>
-        private bool withThreds;
+        private bool withThreads;
 
         /// <summary>
         /// stav parseru
@@ -76,7 +76,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
         /// <param name="withThreads"></param>
         public ManageDataScraper(bool withThreads = false)
         {
-            this.withThreds = withThreads;
+            this.withThreads = withThreads;
             pss = new ParserServerState();
         }
 
@@ -95,7 +95,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
             {
                 HttpContext.Current = context;
                 if (HttpContext.Current == null) return;
-                if (withThreds)
+                if (withThreads)
                 {
                     StartThreads();
                     ParseDetailPage();
@@ -113,17 +113,15 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
             }
             catch (ThreadAbortException t)
             {
-                DateTime end = DateTime.Now;
                 pss.Message = "Aborted " + t.Message;
             }
             catch (Exception e)
             {
-                DateTime end = DateTime.Now;
                 pss.Message = e.Message;
             }
             Shutdown();
-            DateTime endEnd = DateTime.Now;
-            pss.Message += "list: " + indexResult.Count + " / detailIndex: " + indexToIndexResult + " TimeSpan: " + (endEnd - start).TotalSeconds;
+            DateTime end = DateTime.Now;
+            pss.Message += "list: " + indexResult.Count + " / detailIndex: " + indexToIndexResult + " TimeSpan: " + (end - start).TotalSeconds;
             WriteObjectToCache(System.Threading.Thread.CurrentThread.Name, pss, DateTime.Now.AddMinutes(5d));
         }
 
@@ -176,10 +174,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
         /// </summary>
         private void ParseDetailPage(string detail = "")
         {
-            string index;
+            string url;
             try
             {
-                if (withThreds)
+                if (withThreads)
                 {
                     while (true)
                     {
@@ -190,9 +188,9 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
                                 Monitor.Wait(_detailLocker);
                             }
 
-                            index = detailQ.Dequeue();
+                            url = detailQ.Dequeue();
                         }
-                        if (index == null) break;
+                        if (url == null) break;
                         DoParseDetailPage();
                         CheckSendSignals();
                     }
@@ -228,7 +226,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
             string index;
             try
             {
-                if (withThreds)
+                if (withThreads)
                 {
                     while (true)
                     {
@@ -277,7 +275,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
         {
             try
             {
-                if (withThreds)
+                if (withThreads)
                 {
                     while (indexResult.Count == 0) Thread.Sleep(waitTime);
 
@@ -313,11 +311,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
             }
         }
 
-        private void Done(Queue<string> que, object locker)
+        private void Done(Queue<string> queue, object locker)
         {
             lock (locker)
             {
-                que.Enqueue(null);
+                queue.Enqueue(null);
                 Monitor.Pulse(locker);
             }
         }
@@ -332,7 +330,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.WebPresentation.Source
             {
                 for (int i = 0; i < cycles; i++)
                 {
-                    if (withThreds)
+                    if (withThreads)
                         lock (_indexLocker)
                         {
                             indexQ.Enqueue(i.ToString());
