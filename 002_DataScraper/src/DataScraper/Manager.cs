@@ -9,6 +9,7 @@ using System.Threading;
 using System.Web.Caching;
 using HtmlAgilityPack;
 using MeltaNor.JalnoZo.vDataScraper.Business.Entities;
+using MeltaNor.JalnoZo.vDataScraper.Business.Enums;
 using MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters;
 using MeltaNor.JalnoZo.vDataScraper.DataScraper.DataClasses;
 using MeltaNor.JalnoZo.vDataScraper.DataScraper.Enums;
@@ -125,7 +126,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 count = (ParseSetting.CountToParse > 0) ? ParseSetting.CountToParse : int.MaxValue;
             }
 
-            bool saveAndShutWown = false;
+            bool savedAndShutDown = false;
             startParsingReal = runningTimeToMakePause = DateTime.Now;
             try
             {
@@ -157,8 +158,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                     default:
                         break;
                 }
-                SaveAndShutDown(ref saveAndShutWown);
-                CleenSolution();
+                SaveAndShutDown(ref savedAndShutDown);
+                CleanSolution();
             }
             // an abort can also come wrapped (EF's CommitFailedException when it stops a save)
             catch (Exception) when ((Thread.CurrentThread.ThreadState & System.Threading.ThreadState.AbortRequested) != 0)
@@ -176,8 +177,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 {
                     ParseSetting.State.Message = "Aborted";
                 }
-                SaveAndShutDown(ref saveAndShutWown);
-                CleenSolution();
+                SaveAndShutDown(ref savedAndShutDown);
+                CleanSolution();
             }
             catch (Exception ex)
             {
@@ -188,7 +189,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                         .Message = "Error (" + ex.Message + ")";
                 }
                 LogError("DoActionMain", ex, string.Empty, "");
-                SaveAndShutDown(ref saveAndShutWown);
+                SaveAndShutDown(ref savedAndShutDown);
             }
         }
 
@@ -210,11 +211,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                                      loadFromFile);
                 var moreStuff = (withSubitems) ? GetMoreStuffEnum.GetAllBranches : GetMoreStuffEnum.None;
                 retVal = parser.GetDetail(moreStuff);
-                using (FacadeSecured x = new FacadeSecured())
+                using (FacadeSecured secured = new FacadeSecured())
                 {
 
                     GetConverterClient().
-                        ConvertAdvertiser(retVal, x.Context);
+                        ConvertAdvertiser(retVal, secured.Context);
                 }
             }
             catch (Exception ex)
@@ -240,10 +241,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                                      null,
                                      loadFromFile);
                 retVal = parser.GetDetail();
-                using (FacadeSecured x = new FacadeSecured())
+                using (FacadeSecured secured = new FacadeSecured())
                 {
-                    GetCenverterRealty().
-                        ConvertProperty(retVal, x.Context);
+                    GetConverterRealty().
+                        ConvertProperty(retVal, secured.Context);
                 }
             }
             catch (Exception ex)
@@ -341,7 +342,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
         {
             var propId = 0L;
             List<ActualSession> remaining = new List<ActualSession>();
-            List<ActualSession> advertizers = new List<ActualSession>();
+            List<ActualSession> advertisers = new List<ActualSession>();
             List<ActualSession> properties = new List<ActualSession>();
             using (FacadeSecured sec = new FacadeSecured())
             {
@@ -349,35 +350,35 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                     .Where(x => x.SourceServerId ==
                                                       ServerSetting.SourceServerId).Count() > 0)
                 {
-                    var prom = 0L;
+                    var lastDetailUrlId = 0L;
                     var res = sec.GetSecondToLastResults(ServerSetting.SourceServerId);
                     if (res != null)
                     {
-                        prom = (res.ActualDetailUrlId == null) ? 0L : (long)res.ActualDetailUrlId;
+                        lastDetailUrlId = (res.ActualDetailUrlId == null) ? 0L : (long)res.ActualDetailUrlId;
                     }
 
                     var session = sec.GetActualSessionList(ServerSetting.SourceServerId,
-                                                           prom);
-                    var enu = session.GroupBy(x => x.WhosUrl);
+                                                           lastDetailUrlId);
+                    var sessionsByList = session.GroupBy(x => x.WhosUrl);
 
-                    var sc = enu.FirstOrDefault(x => x.Key == 2);
-                    if (sc != null)
-                        advertizers = sc.ToList();
+                    var listSessions = sessionsByList.FirstOrDefault(x => x.Key == (int)UrlListForEnum.Advertiser);
+                    if (listSessions != null)
+                        advertisers = listSessions.ToList();
 
-                    sc = enu.FirstOrDefault(x => x.Key == 1);
-                    if (sc != null)
-                        properties = sc.ToList();
+                    listSessions = sessionsByList.FirstOrDefault(x => x.Key == (int)UrlListForEnum.Property);
+                    if (listSessions != null)
+                        properties = listSessions.ToList();
 
-                    var lastAdv = (advertizers.Count > 0) ? advertizers[advertizers.Count - 1].ID : 0L;
+                    var lastAdv = (advertisers.Count > 0) ? advertisers[advertisers.Count - 1].ID : 0L;
                     var lastProp = (properties.Count > 0) ? properties[properties.Count - 1].ID : 0L;
                     propId = Math.Max(lastAdv, lastProp);
 
-                    sc = enu.FirstOrDefault(x => x.Key == null);
-                    if (sc != null)
-                        remaining = sc.ToList();
+                    listSessions = sessionsByList.FirstOrDefault(x => x.Key == null);
+                    if (listSessions != null)
+                        remaining = listSessions.ToList();
                 }
             }
-            SetPropOrAdverCollections(advertizers.Select(x => x.Url).ToList(),
+            SetPropOrAdverCollections(advertisers.Select(x => x.Url).ToList(),
                                       properties.Select(x => x.Url).ToList(),
                                       moreStuff);
 
@@ -391,7 +392,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                         .IndexPages += remaining.Count;
                 }
                 SetIndexParserCollections(
-                    count - Math.Max(advertizers.Count,
+                    count - Math.Max(advertisers.Count,
                                     properties.Count),
                     listFor,
                     moreStuff,
@@ -473,7 +474,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
             advertiserUrlList = new List<string>();
             if (!CheckActualSession(count, UrlListForEnum.Advertiser, GetMoreStuffEnum.None))
                 GetUrlList(count, UrlListForEnum.Advertiser, GetMoreStuffEnum.None);
-            var parser = GetParserClient();
             foreach (var url in advertiserUrlList)
             {
                 try
@@ -486,7 +486,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 }
                 catch (System.Data.Entity.Validation.DbEntityValidationException ex)
                 {
-                    LogError("GetAllClientDetailsDB", null, url, GetDBEntityValidatinProblem(ex));
+                    LogError("GetAllClientDetailsDB", null, url, GetDBEntityValidationProblem(ex));
 
                 }
                 catch (Exception ex)
@@ -510,7 +510,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
             propertyUrlList = new List<string>();
             if (!CheckActualSession(count, UrlListForEnum.Property, GetMoreStuffEnum.None))
                 GetUrlList(count, UrlListForEnum.Property, GetMoreStuffEnum.None);
-            var parser = GetParserRealty();
             foreach (var url in propertyUrlList)
             {
                 try
@@ -523,7 +522,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 }
                 catch (System.Data.Entity.Validation.DbEntityValidationException ex)
                 {
-                    LogError("GetAllPropertyDetailsDB", null, url, GetDBEntityValidatinProblem(ex));
+                    LogError("GetAllPropertyDetailsDB", null, url, GetDBEntityValidationProblem(ex));
                 }
                 catch (Exception ex)
                 {
@@ -541,7 +540,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
         {
 
             GetAllUncompleteAdvertisersSource();
-            var parser = GetParserClient();
             // the null at the end marks the end of the queue for ManagerAsync
             foreach (var url in advertiserUrlList.Where(x => x != null))
             {
@@ -555,7 +553,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 }
                 catch (System.Data.Entity.Validation.DbEntityValidationException ex)
                 {
-                    LogError("GetAllUncompleteAdvertisersDB", null, url, GetDBEntityValidatinProblem(ex));
+                    LogError("GetAllUncompleteAdvertisersDB", null, url, GetDBEntityValidationProblem(ex));
 
                 }
                 catch (Exception ex)
@@ -587,7 +585,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
             SetPropOrAdverCollections(remaining, null, GetMoreStuffEnum.None);
         }
 
-        protected string GetDBEntityValidatinProblem(System.Data.Entity.Validation.DbEntityValidationException exception)
+        protected string GetDBEntityValidationProblem(System.Data.Entity.Validation.DbEntityValidationException exception)
         {
             StringBuilder retVal = new StringBuilder();
             foreach (var item in exception.EntityValidationErrors)
@@ -647,7 +645,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
         /// </param>
         protected Stream GetStream(string url, Boolean isIndexStream = false)
         {
-            Stream stream = null;
             try
             {
                 DateTime dtGetStart = DateTime.Now;
@@ -673,7 +670,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
             {
                 LogError("GetStream", ex, url);
             }
-            return stream;
+            return null;
         }
 
         protected virtual void GettAllPropertyDetailsFromAdvertisers(int count = int.MaxValue)
@@ -759,7 +756,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                     .ErrorsSet
                     .Add(new Errors
                     {
-                        Category = 10,
+                        Category = (int)ErrorTypeEnum.System,
                         CreateDate = DateTime.Now,
                         SourceServerId = ParseSetting.SourceServerId,
                         SourceUrl = url,
@@ -824,22 +821,22 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 if (stream != null)
                 {
                     var dtParseStart = DateTime.Now;
-                    var link = new PageParser.Default.Base.IndexPageParser(psPath);
-                    link.LoadParsedPage(stream,
+                    var indexParser = new PageParser.Default.Base.IndexPageParser(psPath);
+                    indexParser.LoadParsedPage(stream,
                                 (nextPage),
                                 ParseSetting.Encoding);
 
                     var dtXpathStart = DateTime.Now;
-                    retVal = link.ParseIndexPage();
+                    retVal = indexParser.ParseIndexPage();
 
                     var dtConvParseStart = DateTime.Now;
                     countForAll = countForAll - retVal.Count;
                     counter = counter - retVal.Count;
                     if (countForAll > 0 &&
                         counter > 0 &&
-                        !string.IsNullOrEmpty(link.NextPageUrl))
+                        !string.IsNullOrEmpty(indexParser.NextPageUrl))
                     {
-                        nextPage = link.NextPageUrl;
+                        nextPage = indexParser.NextPageUrl;
                     }
                     else
                     {
@@ -874,7 +871,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
             }
             catch (System.Data.Entity.Validation.DbEntityValidationException ex)
             {
-                LogError("ManageIndexDetailDB", null, nextPage, GetDBEntityValidatinProblem(ex));
+                LogError("ManageIndexDetailDB", null, nextPage, GetDBEntityValidationProblem(ex));
 
             }
             catch (Exception ex)
@@ -906,7 +903,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
             using (FacadeSecured secured = new FacadeSecured())
             {
                 var dtConvertStart = DateTime.Now;
-                GetCenverterRealty()
+                GetConverterRealty()
                     .ConvertProperty(item,
                                    secured
                                    .Context);
@@ -1105,7 +1102,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
         /// <summary>
         /// After successfull end of parsing leave solution without nothing.
         /// </summary>
-        private void CleenSolution()
+        private void CleanSolution()
         {
             using (FacadeSecured secu = new FacadeSecured())
             {
@@ -1130,7 +1127,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
         }
 
         #endregion
-        private PropertyConverterBase GetCenverterRealty()
+        private PropertyConverterBase GetConverterRealty()
         {
             switch (ParseSetting.ServerName)
             {
@@ -1190,16 +1187,16 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
         /// <summary>
         /// After successfull end of parsing leave solution without nothing.
         /// </summary>
-        /// <param name="saveAndShutWown">Information if
+        /// <param name="savedAndShutDown">Information if
         /// solution had been saved and thread was off.
         /// </param>
-        private void SaveAndShutDown(ref Boolean saveAndShutWown)
+        private void SaveAndShutDown(ref Boolean savedAndShutDown)
         {
-            if (!saveAndShutWown)
+            if (!savedAndShutDown)
             {
                 Shutdown();
                 SaveParsingResult();
-                saveAndShutWown = true;
+                savedAndShutDown = true;
             }
         }
 

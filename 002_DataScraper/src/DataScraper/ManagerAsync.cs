@@ -35,7 +35,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
 
         protected override void GetAllClientDetails(int count = int.MaxValue)
         {
-            MyThreads.Add(new Thread(() => CheckIfShouldBeResurect(count, UrlListForEnum.Advertiser, GetMoreStuffEnum.None)) { Name = "index0" });
+            MyThreads.Add(new Thread(() => CheckIfShouldBeResurrected(count, UrlListForEnum.Advertiser, GetMoreStuffEnum.None)) { Name = "index0" });
             MyThreads.Add(new Thread(GetAdvertiserDetailStream) { Name = "as0" });
 
             StartThreads();
@@ -44,7 +44,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
 
         protected override void GetAllPropertyDetails(int count = int.MaxValue)
         {
-            MyThreads.Add(new Thread(() => CheckIfShouldBeResurect(count, UrlListForEnum.Property, GetMoreStuffEnum.None)) { Name = "index0" });
+            MyThreads.Add(new Thread(() => CheckIfShouldBeResurrected(count, UrlListForEnum.Property, GetMoreStuffEnum.None)) { Name = "index0" });
             MyThreads.Add(new Thread(GetRealtyDetailStream) { Name = "rs0" });
 
             StartThreads();
@@ -116,7 +116,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
             }
         }
 
-        private void CheckIfShouldBeResurect(int count, UrlListForEnum listFor, GetMoreStuffEnum moreStuff)
+        private void CheckIfShouldBeResurrected(int count, UrlListForEnum listFor, GetMoreStuffEnum moreStuff)
         {
             if (!CheckActualSession(count, listFor, moreStuff))
             {
@@ -275,7 +275,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 }
                 catch (DbEntityValidationException e)
                 {
-                    LogError("ParseAdvertiserDetailAsyncDB", null, pom != null ? pom.Url : string.Empty, GetDBEntityValidatinProblem(e));
+                    LogError("ParseAdvertiserDetailAsyncDB", null, pom != null ? pom.Url : string.Empty, GetDBEntityValidationProblem(e));
                 }
                 catch (Exception e)
                 {
@@ -315,7 +315,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 }
                 catch (DbEntityValidationException e)
                 {
-                    LogError("ParseRealtyDetailAsyncDB", null, pom != null ? pom.Url : string.Empty, GetDBEntityValidatinProblem(e));
+                    LogError("ParseRealtyDetailAsyncDB", null, pom != null ? pom.Url : string.Empty, GetDBEntityValidationProblem(e));
                 }
                 catch (Exception e)
                 {

@@ -86,9 +86,9 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                     byte[] data = System.Text.Encoding.UTF8.GetBytes(content);
                     stream.Write(data, 0, data.Length);
                     stream.Position = 0;
-                    var obj2 = new DataContractSerializer(typeof (T));
+                    var serializer = new DataContractSerializer(typeof (T));
 
-                    return (T) obj2.ReadObject(stream);
+                    return (T) serializer.ReadObject(stream);
                 }
             }
             catch
@@ -106,12 +106,12 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
         public static List<string> GetListByRegex(string value, string regex)
         {
             List<string> list = new List<string>();
-            MatchCollection objs = Regex.Matches((value ?? string.Empty).Trim(), regex);
-            foreach (Match o in objs)
+            MatchCollection matches = Regex.Matches((value ?? string.Empty).Trim(), regex);
+            foreach (Match match in matches)
             {
-                if (o.Success)
+                if (match.Success)
                 {
-                    list.Add(o.Value.Trim());
+                    list.Add(match.Value.Trim());
                 }
             }
             return list;
@@ -194,8 +194,8 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper
                 {
                     using (var reader = new StreamReader(stream))
                     {
-                        var obj = new DataContractSerializer(typeof(T));
-                        obj.WriteObject(stream, objectToSerialize);
+                        var serializer = new DataContractSerializer(typeof(T));
+                        serializer.WriteObject(stream, objectToSerialize);
                         stream.Position = 0;
 
                         return reader.ReadToEnd();

@@ -477,8 +477,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters
 
         public static Dictionaries Load(string serializedDic)
         {
-            Dictionaries dic = new Dictionaries();
-            dic = SettingsConstants.DeserializeDictionary<Dictionaries>(serializedDic);
+            Dictionaries dic = SettingsConstants.DeserializeDictionary<Dictionaries>(serializedDic);
             dic.Actualize();
             return dic;
         }

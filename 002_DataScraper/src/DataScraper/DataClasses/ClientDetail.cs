@@ -78,7 +78,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.DataClasses
                     result.AppendWithSeparator(item, System.Environment.NewLine);
                 }
             }
-            var address = Address != null ? Address.ToString() : string.Empty;
+            var address = Address ?? string.Empty;
             result.AppendWithSeparator(address, System.Environment.NewLine);
 
             if (result.Length > 0)

@@ -31,12 +31,12 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Extensions
                     {
                         if (value.Contains("°") && value.Contains("'")) // převod ze souřadnic na double
                         {
-                            var dd = value.Split('\'');
-                            var pp = dd[0].Split('°');
-                            var D = pp[0];
-                            var M = pp[1];
-                            var S = dd[1];
-                            value = (double.Parse(D) + (double.Parse(M) / 60d + double.Parse(S, CultureInfo.InvariantCulture) / 3600d)).ToString();
+                            var minutesSplit = value.Split('\'');
+                            var degreesSplit = minutesSplit[0].Split('°');
+                            var degrees = degreesSplit[0];
+                            var minutes = degreesSplit[1];
+                            var seconds = minutesSplit[1];
+                            value = (double.Parse(degrees) + (double.Parse(minutes) / 60d + double.Parse(seconds, CultureInfo.InvariantCulture) / 3600d)).ToString();
                         }
 
                         value = SettingsConstants.GetListByRegex(value, @"(\d([ ]|\,|\.)?)+")[0].Replace(" ", string.Empty);
@@ -117,7 +117,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Extensions
                 {
                     using (var facade = new FacadeSecured())
                     {
-                        var value2 = string.Format("{0}{1}{2}"
+                        var message = string.Format("{0}{1}{2}"
                         , string.Format("Nepodařilo se zparsovat hodnotu {3}\"{0}\" typu {1} na typ {2}."
                                         , value, value.GetType(), typeof(T), string.IsNullOrEmpty(propertyName) ? string.Empty : string.Format("atributu {0};=", propertyName)),
                                         ex != null ? "; " + ex.Message + " Source:(" + ex.Source + ") Target:(" + ex.TargetSite + ")"
@@ -131,7 +131,7 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Extensions
                             CreateDate = DateTime.Now,
                             SourceServerId = 0,
                             SourceUrl = "extension",
-                            Value = value2,
+                            Value = message,
                         });
 
                         facade.Context.SaveChanges();
@@ -153,27 +153,27 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Extensions
             if (!string.IsNullOrEmpty(address))
             {
                 result = new Address();
-                var splittedByComa = address.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                var addressParts = address.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-                var street = splittedByComa != null && splittedByComa.Length > 1 ? splittedByComa[0] : string.Empty;
-                var muni = splittedByComa != null && splittedByComa.Length > 0 ? (splittedByComa.Length > 1 ? splittedByComa[1] : splittedByComa[0]) : string.Empty;
+                var street = addressParts != null && addressParts.Length > 1 ? addressParts[0] : string.Empty;
+                var muni = addressParts != null && addressParts.Length > 0 ? (addressParts.Length > 1 ? addressParts[1] : addressParts[0]) : string.Empty;
 
                 if (!string.IsNullOrEmpty(street))
                 {
                     var streetNumberMatch = Regex.Match(street, @"\s*(\d\s*)*/?(\d\s*)*\s*$", RegexOptions.IgnoreCase);
                     if (streetNumberMatch.Success)
                     {
-                        var splittedishNumberHouse = streetNumberMatch.Value.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-                        if (splittedishNumberHouse != null && splittedishNumberHouse.Length > 0)
+                        var houseNumberParts = streetNumberMatch.Value.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+                        if (houseNumberParts != null && houseNumberParts.Length > 0)
                         {
-                            if (splittedishNumberHouse.Length > 1)
+                            if (houseNumberParts.Length > 1)
                             {
-                                result.UirStreetHouseNumber = MatchCollectionExtensions.SerailizeMatches(Regex.Matches(splittedishNumberHouse[0], @"\w+", RegexOptions.IgnoreCase));
-                                result.UirStreetHouseNumber += " / " + MatchCollectionExtensions.SerailizeMatches(Regex.Matches(splittedishNumberHouse[1], @"\w+", RegexOptions.IgnoreCase));
+                                result.UirStreetHouseNumber = MatchCollectionExtensions.SerailizeMatches(Regex.Matches(houseNumberParts[0], @"\w+", RegexOptions.IgnoreCase));
+                                result.UirStreetHouseNumber += " / " + MatchCollectionExtensions.SerailizeMatches(Regex.Matches(houseNumberParts[1], @"\w+", RegexOptions.IgnoreCase));
                             }
                             else
                             {
-                                result.UirStreetHouseNumber = MatchCollectionExtensions.SerailizeMatches(Regex.Matches(splittedishNumberHouse[0], @"\w+", RegexOptions.IgnoreCase));
+                                result.UirStreetHouseNumber = MatchCollectionExtensions.SerailizeMatches(Regex.Matches(houseNumberParts[0], @"\w+", RegexOptions.IgnoreCase));
                             }
                         }
                         street = street.Substring(0, street.Length - streetNumberMatch.Value.Length);
@@ -188,13 +188,13 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Extensions
                         result.UirZipCode = MatchCollectionExtensions.SerailizeMatches(Regex.Matches(zipcodeMatch.Value, @"\d*"));
                         muni = muni.Substring(zipcodeMatch.Length);
                     }
-                    var splittedishMuniPart = muni.Split(new[] { '-' }, 2, StringSplitOptions.RemoveEmptyEntries);
-                    if (splittedishMuniPart != null && splittedishMuniPart.Length > 0)
+                    var municipalityParts = muni.Split(new[] { '-' }, 2, StringSplitOptions.RemoveEmptyEntries);
+                    if (municipalityParts != null && municipalityParts.Length > 0)
                     {
-                        result.UirMunicipalityName = Regex.Replace(splittedishMuniPart[0], @"^\W+|\W+$", string.Empty);
-                        if (splittedishMuniPart.Length > 1)
+                        result.UirMunicipalityName = Regex.Replace(municipalityParts[0], @"^\W+|\W+$", string.Empty);
+                        if (municipalityParts.Length > 1)
                         {
-                            result.UirPartName = Regex.Replace(splittedishMuniPart[1], @"^\W+|\W+$", string.Empty);
+                            result.UirPartName = Regex.Replace(municipalityParts[1], @"^\W+|\W+$", string.Empty);
                         }
                     }
                 }

@@ -22,12 +22,12 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser
 
         protected override void GetPicCollection()
         {
-            var bla = @"http://img.sreality.cz/big/dyn";
+            var bigImageUrl = @"http://img.sreality.cz/big/dyn";
 
             base.GetPicCollection();
 
             this.Property.PicturesUrl = this.Property.PicturesUrl
-                .Replace(@"pic", string.Empty).Replace(@"dyn", bla);
+                .Replace(@"pic", string.Empty).Replace(@"dyn", bigImageUrl);
         }
 
         #endregion

@@ -51,7 +51,6 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
         {
             this.context = context;
             this.parsedProperty = propRead;
-            var timediff1 = DateTime.Now;
             originalAttributes = new Dictionary<string, string>(this.parsedProperty.Attributes);
             DateTime start = DateTime.Now;
             Property = context.RealtySet.Where(x => x.OwnId == parsedProperty.OwnID && x.SourceServerId == ParseSetting.SourceServerId).FirstOrDefault();
@@ -161,13 +160,13 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
             }
 
             //Ulozeni vsech nalezenych parametru, ktere se nevyuzily pri parsovani do DB, pro doplneni do Slovniku,
-            timediff1 = DateTime.Now;
+            var attributesSaveStart = DateTime.Now;
             foreach (var item in parsedProperty.Attributes)
             {
                 this.context.DictionaryErrorsSet.Add(new DictionaryErrors() { DicKey = item.Key, DicValue = item.Value.ToLowerInvariant() });
             }
-            DateTime t1 = DateTime.Now;
-            lock (ParseSetting.State) { ParseSetting.State.DetailDBLoad += (t1 - timediff1); }
+            DateTime attributesSaveEnd = DateTime.Now;
+            lock (ParseSetting.State) { ParseSetting.State.DetailDBLoad += (attributesSaveEnd - attributesSaveStart); }
 
             return this.Property;
         }
@@ -224,9 +223,9 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
             if (!string.IsNullOrEmpty(operationSource))
             {
                 string key;
-                var opertionsWords = SettingsConstants.GetListByRegex(operationSource, @"\w+");
+                var operationWords = SettingsConstants.GetListByRegex(operationSource, @"\w+");
                 string value;
-                if (GetDicValueFromList(opertionsWords, dic.RealtyOperation, out value, out key))
+                if (GetDicValueFromList(operationWords, dic.RealtyOperation, out value, out key))
                 {
                     Property.OperationId = (int)Enum.Parse(typeof(PropertyOperationValue), value);
                 }
@@ -474,17 +473,17 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
         {
             foreach (var key in SettingsConstants.GetDicKeysForLooked(parsedProperty.Attributes, ""))
             {
-                var realtyProperityName = SettingsConstants.GetDicValue(key, dic.RealtyProperties);
-                if (!string.IsNullOrEmpty(realtyProperityName))
+                var realtyPropertyName = SettingsConstants.GetDicValue(key, dic.RealtyProperties);
+                if (!string.IsNullOrEmpty(realtyPropertyName))
                 {
-                    var propInfo = Property.GetType().GetProperty(realtyProperityName);
+                    var propInfo = Property.GetType().GetProperty(realtyPropertyName);
                     if (propInfo != null)
                     {
                         var val = SettingsConstants.GetDicValue(key, parsedProperty.Attributes);
                         if (!SetRealtyProperty(propInfo, val))
                         {
                             //nastave se vymera, pokud se pokousi nastavit numericky i stringove hodnotu typu property
-                            var propInfoArea = Property.GetType().GetProperty(realtyProperityName + "Area");
+                            var propInfoArea = Property.GetType().GetProperty(realtyPropertyName + "Area");
                             if (propInfoArea != null && SetRealtyProperty(propInfoArea, val))
                             {
                                 DeleteKeyFromParsedRealtyAttributes(key);
@@ -604,10 +603,10 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.Converters.Base
             return false;
         }
 
-        private bool FindSubstringFromListOfDicKeys(string text, Dictionary<string, string> dic, out string found)
+        private bool FindSubstringFromListOfDicKeys(string text, Dictionary<string, string> dictionary, out string found)
         {
             found = string.Empty;
-            var list = dic.Select(x => x.Key).OrderByDescending(x => x.Length).ToList();
+            var list = dictionary.Select(x => x.Key).OrderByDescending(x => x.Length).ToList();
             foreach (var item in list)
             {
                 if (text.Contains(item))

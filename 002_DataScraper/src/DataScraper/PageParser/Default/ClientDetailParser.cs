@@ -142,11 +142,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default
 
         protected virtual void GetAdvertiserId()
         {
-            var Id = SettingsConstants.GetStringByRegex(this.Url, this.setting.Advertiser.IdMatchRegEx);
+            var id = SettingsConstants.GetStringByRegex(this.Url, this.setting.Advertiser.IdMatchRegEx);
 
-            if (Id.Length > 0)
+            if (id.Length > 0)
             {
-                this.Advertiser.OwnID = Id;
+                this.Advertiser.OwnID = id;
             }
             else
             {

@@ -103,12 +103,12 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default
 
         protected virtual void GetBrokerPhones()
         {
-            var xpathPhone = this.GetStringFromXPathCollection(
+            var phones = this.GetStringFromXPathCollection(
                 this.setting.Broker.PhonesXPath, SettingsConstants.GetPropertyName(() => this.Property.Broker.Phones), true);
 
-            if (!string.IsNullOrEmpty(xpathPhone))
+            if (!string.IsNullOrEmpty(phones))
             {
-                foreach (var phone in xpathPhone.Split(','))
+                foreach (var phone in phones.Split(','))
                 {
                     var phonesTmp = SettingsConstants.GetListByRegex(phone.PrepareStringToParsePhone(), this.setting.Broker.PhonesXPath[0].RegEx);
 
@@ -161,16 +161,16 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default
 
         protected virtual void GetPropertyAdvertiserId()
         {
-            var IdAdvertiser = this.GetStringFromXPathCollection(
+            var advertiserHref = this.GetStringFromXPathCollection(
                 this.setting.Property.AdvertiserIdXPath, SettingsConstants.GetPropertyName(() => this.Property.AdvertiserOwnId));
 
-            if (!string.IsNullOrEmpty(IdAdvertiser))
+            if (!string.IsNullOrEmpty(advertiserHref))
             {
-                var url = this.GetAnchor(IdAdvertiser);
+                var url = this.GetAnchor(advertiserHref);
                 this.Property.Advertiser.SourceUrl = url;
             }
 
-            var id = SettingsConstants.GetStringByRegex(IdAdvertiser, this.setting.Property.AdvertiserIdXPath[0].RegEx);
+            var id = SettingsConstants.GetStringByRegex(advertiserHref, this.setting.Property.AdvertiserIdXPath[0].RegEx);
 
             if (id.Length > 0)
             {
@@ -245,11 +245,11 @@ namespace MeltaNor.JalnoZo.vDataScraper.DataScraper.PageParser.Default
 
         protected virtual void GetPropertyId()
         {
-            var Id = SettingsConstants.GetStringByRegex(this.Url, this.setting.Property.PropertyDetailIdMatchRegEx);
+            var id = SettingsConstants.GetStringByRegex(this.Url, this.setting.Property.PropertyDetailIdMatchRegEx);
 
-            if (Id.Length > 0)
+            if (id.Length > 0)
             {
-                this.Property.OwnID = Id;
+                this.Property.OwnID = id;
             }
             else
             {
